@@ -1,0 +1,50 @@
+using System;
+using System.Threading.Tasks;
+
+using TORTATEC.CustomerApp.Model;
+using TORTATEC.CustomerApp.Resources;
+using TORTATEC.CustomerApp.Utilities;
+
+namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent
+{
+    public class FindBusViewModel : BaseViewModel
+    {
+        #region Define
+
+        private string _cancelReason = AppResource.IChangedMyMind + ". " + AppResource.IDontWantToBookABuggyAnymore + ".";
+        public string CancelReason
+        {
+            get { return _cancelReason; }
+            set
+            {
+                _cancelReason = value;
+                OnPropertyChanged("CancelReason");
+            }
+        }
+
+        #endregion
+
+        #region Methods
+
+        public async Task<OperationResult> CancelTrip(String reason)
+        {
+            var finalResult = new OperationResult();
+
+            Guid.TryParse(GlobalParameter.Instance.CurrentService.ServiceOid, out Guid result);
+            var result1 = await GlobalParameter.Instance.RestServices.CancelTrip(result, reason);
+
+            if (result1.Error == 0)
+            {
+                finalResult.Error = 0;
+            }
+            else
+            {
+                finalResult.Error = -1;
+                finalResult.Message = result1.Message;
+            }
+            return finalResult;
+        }
+
+        #endregion
+    }
+}

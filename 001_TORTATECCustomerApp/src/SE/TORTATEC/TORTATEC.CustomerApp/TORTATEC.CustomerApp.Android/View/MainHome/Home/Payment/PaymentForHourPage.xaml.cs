@@ -1,0 +1,28 @@
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using TORTATEC.CustomerApp.Services;
+
+namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PaymentForHourPage : ContentPage
+    {
+        public PaymentForHourPage()
+        {
+            InitializeComponent();
+            MessagingCenter.Instance.Send<string>(string.Empty, "ProfileUpdated");
+        }
+
+       
+		protected override bool OnBackButtonPressed()
+		{
+            return true;
+		}
+        
+        void BackButton_Clicked(System.Object sender, System.EventArgs e)
+        {
+            Application.Current.MainPage.Navigation.PopToRootAsync();
+        }
+    }
+}

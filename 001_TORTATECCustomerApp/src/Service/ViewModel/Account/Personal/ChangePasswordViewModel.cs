@@ -1,0 +1,99 @@
+using System;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Plugin.FirebasePushNotification;
+using TORTATEC.CustomerApp.Model;
+using TORTATEC.CustomerApp.Model.API;
+using TORTATEC.CustomerApp.Resources;
+using TORTATEC.CustomerApp.Service;
+using TORTATEC.CustomerApp.Utilities;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+
+namespace TORTATEC.CustomerApp.ViewModel.Account.Personal
+{
+	public class ChangePasswordViewModel : BaseViewModel
+	{
+		private string _oldPassword;
+		public string OldPassword
+		{
+			get { return _oldPassword; }
+            set
+            {
+                _oldPassword = value;
+                OnPropertyChanged("OldPassword");
+            }
+        }
+
+		private string _newPassword;
+		public string NewPassword
+		{
+			get { return _newPassword; }
+            set
+            {
+                _newPassword = value;
+                OnPropertyChanged("NewPassword");
+            }
+        }
+
+		private string _confPassword;
+		public string ConfirmPassword
+		{
+			get { return _confPassword; }
+            set
+            {
+                _confPassword = value;
+                OnPropertyChanged("ConfirmPassword");
+            }
+        }
+
+        #region Function Methods
+
+        /// <summary>
+        /// Changes the password without otp.
+        /// </summary>
+        /// <returns>The password without otp.</returns>
+        public async Task<OperationResult> ChangePasswordWithoutOTP(ApiPassword apiPassword)
+        {
+            var result = new OperationResult { Error = -1 };
+            if (!string.IsNullOrEmpty(apiPassword.OldPassword) &&
+                !string.IsNullOrEmpty(apiPassword.NewPassword) &&
+                !string.IsNullOrEmpty(apiPassword.ConfirmNewPassword))
+
+            {
+                if (!apiPassword.NewPassword.Equals(apiPassword.ConfirmNewPassword))
+                {
+                    result.Error = 202;
+                    result.Message = AppResource.ConfirmPasswordNotMatch + "!";
+                    return result;
+                }
+                var responseResult = await GlobalParameter.Instance.RestServices.ChangePasswordWithoutOTP(apiPassword);
+                switch (responseResult.Error)
+                {
+                    case 0:
+                        result.Error = 0;
+                        break;
+
+                    case 10:
+                        result.Error = 2; // Mật khẩu cũ không chính xác
+                        result.Message = AppResource.OldPasswordIncorrect + "!";
+                        break;
+
+                    default:
+                        result.Error = -1;
+                        result.Message = responseResult.Message;
+                        break;
+                }
+            }
+            else
+            {
+                result.Error = 3;
+                result.Message = AppResource.FillInAllInformation;
+            }
+            return result;
+        }
+
+        #endregion
+    }
+}

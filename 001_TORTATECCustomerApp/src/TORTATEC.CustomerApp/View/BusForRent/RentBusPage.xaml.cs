@@ -1,0 +1,15 @@
+using TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TORTATEC.CustomerApp.View.BusForRent
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class RentBusPage : ContentPage
+    {
+        public RentBusPage()
+        {
+            
+        }
+    }
+}

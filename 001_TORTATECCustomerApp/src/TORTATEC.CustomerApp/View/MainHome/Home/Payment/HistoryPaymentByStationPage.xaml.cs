@@ -1,0 +1,23 @@
+using TORTATEC.CustomerApp.ViewModel.Account;
+using TORTATEC.CustomerApp.ViewModel.Account.Payment;
+using TORTATEC.CustomerApp.ViewModel.Account.History;
+using TORTATEC.CustomerApp.ViewModel.MainHome.Home.HomeView;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class HistoryPaymentByStationPage : ContentPage
+    {
+        #region Attributes
+        #endregion
+
+        #region Constructors
+
+        #endregion
+
+        #region Methodos
+        #endregion
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TORTATEC.CustomerApp.View.MainHome.Account.AboutUs
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class TermsOfUsePage : ContentPage
+    {
+        public TermsOfUsePage()
+        {
+            InitializeComponent();
+        }
+
+        void BackButton_Clicked(object sender, EventArgs e)
+        {
+            Application.Current.MainPage.Navigation.PopAsync();
+        }
+    }
+}

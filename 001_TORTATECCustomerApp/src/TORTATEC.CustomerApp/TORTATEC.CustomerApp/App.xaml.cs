@@ -1,8 +1,5 @@
 using Plugin.FirebasePushNotification;
 using Rg.Plugins.Popup.Services;
-using TORTATEC.CustomerApp.DependencyServices.Resources;
-using TORTATEC.CustomerApp.Helpers;
-using TORTATEC.CustomerApp.IServices;
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
 using TORTATEC.CustomerApp.Utilities;

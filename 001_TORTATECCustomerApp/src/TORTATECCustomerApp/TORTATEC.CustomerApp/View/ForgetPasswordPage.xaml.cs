@@ -4,7 +4,6 @@ using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Services;
 using TORTATEC.CustomerApp.Utilities;
 using TORTATEC.CustomerApp.View.Popup;
-using Syncfusion.XForms.TextInputLayout;
 using System;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;

@@ -1,17 +1,10 @@
 using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Rg.Plugins.Popup.Extensions;
 using TORTATEC.CustomerApp.Controls;
 using TORTATEC.CustomerApp.Model;
-using TORTATEC.CustomerApp.Resources.Localization.Language;
 using TORTATEC.CustomerApp.Utilities;
-using TORTATEC.CustomerApp.Utilities.Enums;
-using TORTATEC.CustomerApp.Utilities.Extensions;
-using TORTATEC.CustomerApp.View.Popup.Warnning;
-using TORTATEC.CustomerApp.ViewModel.MainHome.Food.View;
 using TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent;
-using TORTATEC.CustomerApp.ViewModel.Popup.Warnning;
 using Syncfusion.ListView.XForms;
 using System.Net.Http;
 using Xamarin.Forms;

@@ -6,7 +6,6 @@ using Plugin.FirebasePushNotification;
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
 using TORTATEC.CustomerApp.Resources;
-using TORTATEC.CustomerApp.Service;
 using TORTATEC.CustomerApp.Utilities;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -8,7 +8,6 @@ using TORTATEC.CustomerApp.Model.API;
 using TORTATEC.CustomerApp.Model.API.OSRMAPI;
 using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Utilities;
-using TORTATEC.CustomerApp.View.MainHome.SearchLocation;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;

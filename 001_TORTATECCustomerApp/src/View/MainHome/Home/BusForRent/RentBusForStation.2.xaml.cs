@@ -1,5 +1,4 @@
 using TORTATEC.CustomerApp.Resources;
-using TORTATEC.CustomerApp.Services.CustomerPolicyAPI;
 using TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

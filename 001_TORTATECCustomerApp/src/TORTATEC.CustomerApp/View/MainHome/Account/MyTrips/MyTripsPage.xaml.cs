@@ -1,7 +1,6 @@
 using TORTATEC.CustomerApp.ViewModel.Account.MyTrips;
 using Syncfusion.ListView.XForms;
 using System;
-using Xamarin.CommunityToolkit.Behaviors;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

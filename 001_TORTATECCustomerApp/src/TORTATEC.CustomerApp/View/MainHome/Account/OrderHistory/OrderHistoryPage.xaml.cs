@@ -1,5 +1,4 @@
 using TORTATEC.CustomerApp.Utilities;
-using TORTATEC.CustomerApp.View.Custom;
 using TORTATEC.CustomerApp.ViewModel.Account.OrderHistory;
 using System;
 using Xamarin.Forms;

@@ -1,7 +1,5 @@
 using TORTATEC.CustomerApp.ViewModel.Account;
 using TORTATEC.CustomerApp.ViewModel.Account.Payment;
-using TORTATEC.CustomerApp.ViewModel.Account.History;
-using TORTATEC.CustomerApp.ViewModel.MainHome.Home.HomeView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,7 +1,6 @@
 using TORTATEC.CustomerApp.Converter;
 using TORTATEC.CustomerApp.Utilities;
 using TORTATEC.CustomerApp.ViewModel.Account.Payment;
-using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,4 +1,3 @@
-using TORTATEC.CustomerApp.DependencyInterface;
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.ViewModel;
 using System;

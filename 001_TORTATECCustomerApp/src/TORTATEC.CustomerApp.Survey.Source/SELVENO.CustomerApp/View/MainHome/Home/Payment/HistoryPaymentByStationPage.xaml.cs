@@ -1,5 +1,4 @@
 using TORTATEC.CustomerApp.Converter;
-using TORTATEC.CustomerApp.Interfaces;
 using TORTATEC.CustomerApp.Utilities;
 using TORTATEC.CustomerApp.ViewModel.Account.Payment;
 using System;

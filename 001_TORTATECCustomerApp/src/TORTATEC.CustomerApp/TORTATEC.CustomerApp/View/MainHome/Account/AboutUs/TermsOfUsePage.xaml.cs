@@ -1,6 +1,3 @@
-using Rg.Plugins.Popup.Extensions;
-using TORTATEC.CustomerApp.Behaviors;
-using TORTATEC.CustomerApp.Models;
 using TORTATEC.CustomerApp.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;

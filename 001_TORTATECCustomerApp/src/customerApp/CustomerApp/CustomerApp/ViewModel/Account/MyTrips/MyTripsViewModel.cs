@@ -1,7 +1,6 @@
 using TORTATEC.CustomerApp.Model;
 using Syncfusion.ListView.XForms;
 using TORTATEC.CustomerApp.Resources;
-using Syncfusion.ListView.XForms.Control.Helpers;
 using System;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;

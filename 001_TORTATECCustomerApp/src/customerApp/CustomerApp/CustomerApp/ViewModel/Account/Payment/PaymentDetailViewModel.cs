@@ -8,11 +8,7 @@ using Xamarin.Forms;
 using System.Collections.Generic;
 #region library
 using Xamarin.CommunityToolkit;
-using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.CommunityToolkit.ObjectModel;
-using Xamarin.CommunityToolkit.Converters;
-using Xamarin.CommunityToolkit.Effects;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.CommunityToolkit.UI.Views;
 #endregion
 

@@ -4,7 +4,6 @@ using TORTATEC.CustomerApp.ViewModel.Account.OrderHistory;
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
 using TORTATEC.CustomerApp.Resources;
-using TORTATEC.CustomerApp.Service;
 using TORTATEC.CustomerApp.Utilities;
 using TORTATEC.CustomerApp.View.Popup;
 using System;

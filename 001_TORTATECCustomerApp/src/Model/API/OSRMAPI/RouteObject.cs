@@ -1,0 +1,7 @@
+namespace TORTATEC.CustomerApp.Model.API.OSRMAPI
+{
+    public class RouteObject
+    {
+        public string geometry { get; set; }
+    }
+}

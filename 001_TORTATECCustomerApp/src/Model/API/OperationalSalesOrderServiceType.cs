@@ -1,0 +1,9 @@
+namespace TORTATEC.CustomerApp.Model.API
+{
+    // Server service type of a sales order; 70 is what RentForHourPage books with, 71 is chosen (api.md §5.2).
+    public enum OperationalSalesOrderServiceType
+    {
+        TaxiByHour = 70,
+        TaxiByPickupPoint = 71
+    }
+}

@@ -1,0 +1,14 @@
+namespace TORTATEC.CustomerApp.Model.API
+{
+    // Server result codes of the login, register and OTP calls (values from api.md §2.1).
+    public enum ResultCodeContants
+    {
+        Success = 0,
+        LoginInvalid = 10,
+        ClientAccountNotExists = 11,
+        AccountNotActivate = 12,
+        AccountAlreadyExists = 13,
+        UserPwdNotMatch = 14,
+        ClientVerifyCodeNotFound = 15
+    }
+}

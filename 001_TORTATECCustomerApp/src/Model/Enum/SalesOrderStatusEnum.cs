@@ -1,0 +1,16 @@
+namespace TORTATEC.CustomerApp.Model.Enum
+{
+    // Server status of a sales order (values from api.md §5.2).
+    public enum SalesOrderStatusEnum
+    {
+        New = 0,
+        Accepted = 1,
+        DriverArrived = 2,
+        OnTrip = 3,
+        AtStopPoint = 4,
+        Completed = 5,
+        Paid = 6,
+        Rejected = 7,
+        Obsolete = 9
+    }
+}

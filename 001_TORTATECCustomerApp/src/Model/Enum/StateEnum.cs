@@ -1,0 +1,7 @@
+namespace TORTATEC.CustomerApp.Model.Enum
+{
+    // State of OrderHistoryModel; the app uses no member.
+    public enum StateEnum
+    {
+    }
+}

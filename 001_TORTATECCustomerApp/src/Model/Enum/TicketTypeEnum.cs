@@ -1,0 +1,8 @@
+namespace TORTATEC.CustomerApp.Model.Enum
+{
+    public enum TicketTypeEnum
+    {
+        RentByHour,
+        RentByTurn
+    }
+}

@@ -1,0 +1,7 @@
+namespace TORTATEC.CustomerApp.Services
+{
+    public interface IBaseUrl
+    {
+        string Get();
+    }
+}

@@ -178,7 +178,7 @@ namespace TORTATEC.CustomerApp
                         ApiCurrentTripInfor currentTrip = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(response1.DataSample.ToString());
                         GlobalParameter.Instance.LocalServices.ParseToLocalService(currentTrip);
                     }
-                    if (GlobalParameter.Instance.CurrentService.ServiceType != LocalServiceType.None)
+                    if (GlobalParameter.Instance.CurrentService.ServiceType != ServiceType.None)
                     {
                         MessagingCenter.Instance.Send(string.Empty, "HasOrder");
                     }
@@ -457,7 +457,7 @@ namespace TORTATEC.CustomerApp
                         ApiCurrentTripInfor currentTrip = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(response.DataSample.ToString());
                         GlobalParameter.Instance.LocalServices.ParseToLocalService(currentTrip);
                     }
-                    if (GlobalParameter.Instance.CurrentService.ServiceType != LocalServiceType.None)
+                    if (GlobalParameter.Instance.CurrentService.ServiceType != ServiceType.None)
                     {
                         MessagingCenter.Instance.Send(string.Empty, "HasOrder");
                     }

@@ -103,7 +103,7 @@ namespace TORTATEC.CustomerApp
                     {
                         var tripInfor = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(responseJson.DataSample.ToString());
                         GlobalParameter.Instance.LocalServices.ParseToLocalService(tripInfor);
-                        if (GlobalParameter.Instance.CurrentService.ServiceType != TypeOfService.None)
+                        if (GlobalParameter.Instance.CurrentService.ServiceType != ServiceType.None)
                         {
                             MessagingCenter.Instance.Send(string.Empty, "HasOrder");
                         }
@@ -178,7 +178,7 @@ namespace TORTATEC.CustomerApp
                     {
                         var tripInfor = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(responseJson.DataSample.ToString());
                         GlobalParameter.Instance.LocalServices.ParseToLocalService(tripInfor);
-                        if (GlobalParameter.Instance.CurrentService.ServiceType != TypeOfService.None)
+                        if (GlobalParameter.Instance.CurrentService.ServiceType != ServiceType.None)
                         {
                             MessagingCenter.Instance.Send(string.Empty, "HasOrder");
                         }

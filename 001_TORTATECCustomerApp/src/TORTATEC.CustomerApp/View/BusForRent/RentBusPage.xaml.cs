@@ -4,12 +4,7 @@ using Xamarin.Forms.Xaml;
 
 namespace TORTATEC.CustomerApp.View.BusForRent
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RentBusPage : ContentPage
     {
-        public RentBusPage()
-        {
-            
-        }
     }
 }

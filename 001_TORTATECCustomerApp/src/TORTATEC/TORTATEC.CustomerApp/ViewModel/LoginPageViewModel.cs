@@ -266,6 +266,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                 if (!string.IsNullOrEmpty(token))
                 {
                     GlobalParameter.Instance.RestServices.RegisterClientToken(token);
+                    GlobalParameter.Instance.Token = token;
 
                     if (await GetInfor())
                     {

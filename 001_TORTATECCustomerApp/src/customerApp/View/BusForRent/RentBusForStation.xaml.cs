@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TORTATEC.CustomerApp.View.BusForRent
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RentBusForStation : ContentPage
     {
         private DataTemplate CreateAddressItemTemplate()

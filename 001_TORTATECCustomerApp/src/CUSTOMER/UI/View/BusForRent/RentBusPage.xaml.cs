@@ -12,7 +12,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TORTATEC.CustomerApp.View.BusForRent
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RentBusPage : ContentPage
     {
         #region Components
@@ -59,7 +58,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     IsScrollingEnabled = false,
                     AutoFitMode = AutoFitMode.DynamicHeight,
                     SelectionMode = Syncfusion.ListView.XForms.SelectionMode.Multiple,
-                    ItemTemplate = CreatePolicyTemplate()
+                    ItemTemplate = CreatePriceItemTemplate()
                 };
                 policyList.SetBinding(SfListView.ItemsSourceProperty, "Policy");
                 container.Children.Add(policyList);

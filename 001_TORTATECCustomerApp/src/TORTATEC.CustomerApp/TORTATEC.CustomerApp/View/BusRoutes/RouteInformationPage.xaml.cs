@@ -46,7 +46,7 @@ namespace TORTATEC.CustomerApp.View.BusRoutes
                 else
                 {
                     await PopupNavigation.Instance.PopAsync(true);
-                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Error, oResult.Message);
+                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Error, oResult.Message);
                     return;
                 }
                 #endregion
@@ -61,7 +61,7 @@ namespace TORTATEC.CustomerApp.View.BusRoutes
             else
             {
                 await PopupNavigation.Instance.PopAsync(true);
-                GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Notification, "Không tìm thấy vị trí của trạm\nXin vui lòng thử lại sau");
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, "Không tìm thấy vị trí của trạm\nXin vui lòng thử lại sau");
             }
         }
     }

@@ -25,6 +25,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
         public RentBusForStation()
         {
             InitializeComponent();
+            listview.ItemTemplate = CreateAddressItemTemplate();
             InitSetting();
             todate = DateTime.Now;
             timeLabel.Text = string.Format($"{GetDayOfWeekAbbr(todate.DayOfWeek)}, { todate.ToString("dd/MM/yyyy")}");
@@ -115,7 +116,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     if (locationResult.Error != 0)
                     {
                         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
-                        GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Notification, locationResult.Message);
+                        GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, locationResult.Message);
                         return;
                     }
                     else
@@ -220,7 +221,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             if (string.IsNullOrEmpty(viewModel.CustomerName))
             {
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
-                GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Notification, Resources.AppResource.FullNameCannotBeEmpty);
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, TORTATEC.CustomerApp.Resources.AppResource.FullNameCannotBeEmpty);
                 return;
             }
 
@@ -228,21 +229,21 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             if (string.IsNullOrEmpty(viewModel.CustomerPhone))
             {
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
-                GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Notification, Resources.AppResource.PhoneNumberCannotBeEmpty);
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, TORTATEC.CustomerApp.Resources.AppResource.PhoneNumberCannotBeEmpty);
                 return;
             }
 
             if (PhoneNumber.Border.Color == Color.Red)
             {
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
-                GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Notification, Resources.AppResource.PhoneNumberIsInWrongFormat);
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, TORTATEC.CustomerApp.Resources.AppResource.PhoneNumberIsInWrongFormat);
                 return;
             }
 
             if (string.IsNullOrEmpty(viewModel.PickupLocation))
             {
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
-                GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Notification, Resources.AppResource.YouHaveNotEnteredAPickupLocation);
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, TORTATEC.CustomerApp.Resources.AppResource.YouHaveNotEnteredAPickupLocation);
                 return;
             }
 
@@ -251,14 +252,14 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             if (realStopList.Count == 0)
             {
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
-                GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Notification, Resources.AppResource.PleaseEnterAtLeastOneStop);
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, TORTATEC.CustomerApp.Resources.AppResource.PleaseEnterAtLeastOneStop);
                 return;
             }
 
             if (!viewModel.IsExistInPolicy)
             {
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
-                GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Notification, Resources.AppResource.DoesNotHaveAPricingPolicyConfigured);
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, TORTATEC.CustomerApp.Resources.AppResource.DoesNotHaveAPricingPolicyConfigured);
                 return;
             }
             #endregion
@@ -310,7 +311,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 if (result.Error == 301)
                 {
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
-                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Notification, Resources.AppResource.PleaseLogInToContinue);
+                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, TORTATEC.CustomerApp.Resources.AppResource.PleaseLogInToContinue);
                 }
                 else if (result.Error == 0)
                 {
@@ -336,14 +337,14 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0)
                     {
                         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
-                        GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Error, result.Message);
+                        GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Error, result.Message);
                     }
                     GlobalParameter.Instance.SignalRServices.RaiseNewPassengerCallerEvent();
                 }
                 else
                 {
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
-                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Error, result.Message);
+                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Error, result.Message);
                 }
             }
             catch (Exception ex)
@@ -351,7 +352,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0)
                 {
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
-                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Error, Resources.AppResource.Unknown);
+                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Error, TORTATEC.CustomerApp.Resources.AppResource.Unknown);
                 }
                 Crashes.TrackError(ex);
             }
@@ -454,7 +455,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     if (locationResult.Error != 0)
                     {
                         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
-                        GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Notification, locationResult.Message);
+                        GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, locationResult.Message);
                         return;
                     }
                     else

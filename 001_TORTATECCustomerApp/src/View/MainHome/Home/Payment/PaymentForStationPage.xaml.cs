@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PaymentForStationPage : ContentPage
     {
         [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
@@ -17,6 +16,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
         private void InitializeComponent() {
             global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(global::TORTATEC.CustomerApp.View.MainHome.Home.Payment.PaymentForStationPage));
             paymentForm = this.FindByName<global::Xamarin.Forms.StackLayout>("paymentForm");
+            BindableLayout.SetItemTemplate(paymentForm, new DataTemplate(new StopTemplate().LoadDataTemplate));
         }
     }
 }

@@ -37,7 +37,7 @@ namespace TORTATEC.CustomerApp.Droid.Renderers
             if (e.OldElement != null && Control != null)
             {
                 Control.RemoveJavascriptInterface("jsBridge");
-                var hybridWebView = e.OldElement as IWebViewCustom;
+                var hybridWebView = e.OldElement as TORTATEC.CustomerApp.Controls.WebViewCustom;
                 hybridWebView.Cleanup();
             }
 
@@ -49,7 +49,7 @@ namespace TORTATEC.CustomerApp.Droid.Renderers
                 Control.Settings.DomStorageEnabled = true;
                 Control.SetWebViewClient(new JavascriptWebViewClient(this, $"javascript: {JavascriptFunction}"));
                 Control.AddJavascriptInterface(new JSBridge(this), "jsBridge");
-                Control.LoadUrl($"file:///android_asset/{((IWebViewCustom)Element).Uri}"); // without this line we have a blank white view, i.e. no content is displayed (even though we enter OnElementChanged())
+                Control.LoadUrl($"file:///android_asset/{((TORTATEC.CustomerApp.Controls.WebViewCustom)Element).Uri}"); // without this line we have a blank white view, i.e. no content is displayed (even though we enter OnElementChanged())
             }
         }
 
@@ -61,7 +61,7 @@ namespace TORTATEC.CustomerApp.Droid.Renderers
         {
             if (disposing)
             {
-                ((IWebViewCustom)this.Element).Cleanup();
+                ((TORTATEC.CustomerApp.Controls.WebViewCustom)this.Element).Cleanup();
             }
 
             base.Dispose(disposing);

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PaymentForHourPage : ContentPage
     {
         #region Nested type: dt

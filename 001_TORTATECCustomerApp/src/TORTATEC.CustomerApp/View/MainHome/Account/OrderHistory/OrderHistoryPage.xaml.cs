@@ -7,15 +7,8 @@ using Xamarin.Forms.Xaml;
 
 namespace TORTATEC.CustomerApp.View.MainHome
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OrderHistoryPage : ContentPage
     {
-        public OrderHistoryPage()
-        {
-            InitializeComponent();
-            BindingContext = new OrderHistoryViewModel(navigation: Navigation);
-        }
-
         private sealed class OrderItemTemplate
         {
             private readonly OrderHistoryPage page;

@@ -22,7 +22,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 return;
             try
             {
-                if (!await DisplayAlert(Resources.AppResource.Notification, Resources.AppResource.YouConfirmYouWantToCancelTheTrip + "?", Resources.AppResource.Yes, Resources.AppResource.No))   
+                if (!await DisplayAlert(TORTATEC.CustomerApp.Resources.AppResource.Notification, TORTATEC.CustomerApp.Resources.AppResource.YouConfirmYouWantToCancelTheTrip + "?", TORTATEC.CustomerApp.Resources.AppResource.Yes, TORTATEC.CustomerApp.Resources.AppResource.No))   
                     return;
 
                 await PopupNavigation.Instance.PushAsync(new LoadingPopup(), true);
@@ -35,7 +35,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 else
                 {
                     await PopupNavigation.Instance.PopAsync(true);
-                    Utilities.GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Notification, Resources.AppResource.CancelTheTripFailed + "\n" + CancelTrip.Message);
+                    Utilities.GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, TORTATEC.CustomerApp.Resources.AppResource.CancelTheTripFailed + "\n" + CancelTrip.Message);
                 }
             }
             catch (Exception ex)

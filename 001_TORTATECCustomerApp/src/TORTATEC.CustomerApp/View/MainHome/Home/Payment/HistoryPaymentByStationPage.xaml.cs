@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HistoryPaymentByStationPage : ContentPage
     {
         #region Attributes

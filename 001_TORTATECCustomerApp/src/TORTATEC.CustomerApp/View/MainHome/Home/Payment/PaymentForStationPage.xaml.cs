@@ -7,10 +7,9 @@ using Xamarin.Forms.Xaml;
 
 namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PaymentForStationPage : ContentPage
     {
-        public PaymentForStationPage(PaymentForStationViewModel model)
+        public PaymentForStationPage(PaymentDetailViewModel model)
         {
             InitializeComponent();
             BindingContext = model;
@@ -190,7 +189,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
 
                 var detailList = new StackLayout();
                 detailList.SetBinding(BindableLayout.ItemsSourceProperty, "ItemBillingDetailModels");
-                BindableLayout.SetItemTemplate(detailList, new DataTemplate(new BillingDetailTemplate().LoadDataTemplate));
+                BindableLayout.SetItemTemplate(detailList, new DataTemplate(new du.dv().LoadDataTemplate));
 
                 var detailContent = new StackLayout();
                 detailContent.Children.Add(detailList);

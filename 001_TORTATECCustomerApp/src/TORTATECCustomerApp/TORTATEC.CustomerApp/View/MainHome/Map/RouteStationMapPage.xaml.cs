@@ -77,15 +77,15 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                         await PopupNavigation.Instance.PopAsync();
                     } else {
                         await PopupNavigation.Instance.PopAsync();
-                        GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Error, "Không thể tìm đường tới trạm\nXin vui lòng thử lại sau");
+                        GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Error, "Không thể tìm đường tới trạm\nXin vui lòng thử lại sau");
                     }
                 } else {
                     await PopupNavigation.Instance.PopAsync();
-                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Error, "Không thể tìm đường tới trạm\nXin vui lòng thử lại sau");
+                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Error, "Không thể tìm đường tới trạm\nXin vui lòng thử lại sau");
                 }
             } else {
                 await PopupNavigation.Instance.PopAsync();
-                GlobalParameter.Instance.LocalServices.DisplayMessageBox(Resources.AppResource.Error, "Không thể tìm đường tới trạm\nXin vui lòng thử lại sau");
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Error, "Không thể tìm đường tới trạm\nXin vui lòng thử lại sau");
             }
         }
 

@@ -15,6 +15,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
         public HistoryPaymentByStationPage()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(stationList, new DataTemplate(LoadStationPaymentTemplate));
             if (!string.IsNullOrEmpty(viewModel.QRCodeData))
             {
                 detail.IsVisible = true;

@@ -13,7 +13,6 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
     /// <summary>
     /// Represents the HistoryPaymentByStationPage
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HistoryPaymentByStationPage : ContentPage
     {
         private object LoadStationPaymentTemplate()
@@ -134,7 +133,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
 
             var detailItems = new StackLayout();
             detailItems.SetBinding(BindableLayout.ItemsSourceProperty, "ItemBillingDetailModels");
-            BindableLayout.SetItemTemplate(detailItems, new DataTemplate(LoadBillingDetailTemplate));
+            BindableLayout.SetItemTemplate(detailItems, (DataTemplate)Resources["loadDataTemplate"]);
             var detailContent = new StackLayout();
             detailContent.Children.Add(detailItems);
             expander.Content = detailContent;

@@ -5,12 +5,7 @@ using Xamarin.Forms.Xaml;
 
 namespace TORTATEC.CustomerApp.View.MainHome.Account.AboutUs
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TermsOfUsePage : ContentPage
     {
-        public TermsOfUsePage()
-        {
-            InitializeComponent();
-        }
     }
 }

@@ -61,7 +61,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     IsScrollingEnabled = false,
                     AutoFitMode = AutoFitMode.DynamicHeight,
                     SelectionMode = Syncfusion.ListView.XForms.SelectionMode.Multiple,
-                    ItemTemplate = CreatePolicyItemTemplate()
+                    ItemTemplate = CreatePriceItemTemplate()
                 };
                 policyList.SetBinding(SfListView.ItemsSourceProperty, "Policy");
 

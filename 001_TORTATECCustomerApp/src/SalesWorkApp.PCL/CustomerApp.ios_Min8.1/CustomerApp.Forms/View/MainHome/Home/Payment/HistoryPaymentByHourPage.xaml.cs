@@ -16,6 +16,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
         public HistoryPaymentByHourPage()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(billingDetail, new DataTemplate(new dp().LoadDataTemplate));
             if (!string.IsNullOrEmpty(viewModel.QRCodeData))
             {
                 detail.IsVisible = true;

@@ -49,13 +49,11 @@ namespace TORTATEC.CustomerApp.View.MainHome
 
                     break;
                 case (int)SGResultApi.NotUserLogedIn:
-                    await PopupNavigation.Instance.PopAsync();
                     GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification,
                         AppResource.PleaseLogInToContinue);
 
                     break;
                 default:
-                    await PopupNavigation.Instance.PopAsync();
                     GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Error,
                         AppResource.ThereWasAnErrorTryingToConnectToTheServer);
                     return;

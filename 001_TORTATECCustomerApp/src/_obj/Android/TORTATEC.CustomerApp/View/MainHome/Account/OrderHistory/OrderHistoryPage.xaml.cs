@@ -11,6 +11,10 @@ namespace TORTATEC.CustomerApp.View.MainHome
 {
 	public partial class OrderHistoryPage : ContentPage
 	{
+		private OrderHistoryViewModel viewModel;
+		private StackLayout informationForm;
+		private CollectionView collectionView;
+
 		private void InitializeComponent()
 		{
 			viewModel = new OrderHistoryViewModel();
@@ -103,9 +107,7 @@ namespace TORTATEC.CustomerApp.View.MainHome
 			collectionView.SelectionChanged += Detail_Clicked;
 
 			var orderTemplate = new DataTemplate();
-			var templateLoader = new OrderTemplateLoader();
-			templateLoader.parentValues = new object[] { orderTemplate, collectionView, informationForm, scrollView, this };
-			templateLoader.root = this;
+			var templateLoader = new OrderItemTemplate(this);
 			((IDataTemplate)orderTemplate).LoadTemplate = templateLoader.LoadDataTemplate;
 			collectionView.ItemTemplate = orderTemplate;
 			informationForm.Children.Add(collectionView);

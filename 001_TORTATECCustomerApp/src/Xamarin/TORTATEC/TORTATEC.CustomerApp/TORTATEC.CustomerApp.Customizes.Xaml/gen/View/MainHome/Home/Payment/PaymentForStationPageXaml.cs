@@ -10,6 +10,8 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
         {
             internal sealed partial class dv
             {
+                internal object[] parentValues;
+
                 internal object LoadDataTemplate()
                 {
                     var itemLayout = new StackLayout

@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+
+namespace TORTATEC.CustomerApp.Controls
+{
+    // An Entry without the native underline (BorderlessEntryRenderer on Android).
+    public class BorderlessEntry : Entry
+    {
+    }
+}

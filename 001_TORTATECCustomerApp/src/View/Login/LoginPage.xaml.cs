@@ -1,0 +1,119 @@
+using Microsoft.AppCenter.Crashes;
+using TORTATEC.CustomerApp.Model;
+using TORTATEC.CustomerApp.Resources;
+using TORTATEC.CustomerApp.Utilities;
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TORTATEC.CustomerApp.View.Login
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class LoginPage : ContentPage
+    {
+        public LoginPage()
+        {
+            InitializeComponent();
+        }
+
+        private void BackButton_Clicked(object sender, EventArgs e)
+        {
+            Application.Current.MainPage.Navigation.PopAsync();
+        }
+
+        private void ShowForm(StackLayout form)
+        {
+            loginForm.IsVisible = form == loginForm;
+            registerForm.IsVisible = form == registerForm;
+            otpForm.IsVisible = form == otpForm;
+            forgotForm.IsVisible = form == forgotForm;
+        }
+
+        private void ShowRegister_Clicked(object sender, EventArgs e)
+        {
+            ShowForm(registerForm);
+        }
+
+        private void ShowForgot_Clicked(object sender, EventArgs e)
+        {
+            ShowForm(forgotForm);
+        }
+
+        private async void Login_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                OperationResult result = await viewModel.Login(viewModel.PhoneNumber, viewModel.Password);
+                if (result.Error == 0)
+                {
+                    GlobalParameter.Instance.IsLogin = true;
+                    MessagingCenter.Instance.Send(string.Empty, "UserLoggedIn");
+                    await Application.Current.MainPage.Navigation.PopAsync();
+                }
+                else
+                {
+                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, result.Message);
+                }
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
+        private async void Register_Clicked(object sender, EventArgs e)
+        {
+            OperationResult result = await viewModel.Register(viewModel.Register_FullName, viewModel.Register_PhoneNumber, viewModel.Register_Mail, viewModel.Register_Password, viewModel.Register_ConfirmPassword);
+            if (result.Error == 0)
+            {
+                viewModel.WaitForOtp = true;
+                ShowForm(otpForm);
+            }
+            else
+            {
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, result.Message);
+            }
+        }
+
+        private async void ConfirmOtp_Clicked(object sender, EventArgs e)
+        {
+            OperationResult result = await viewModel.ConfirmRegisterOTP(viewModel.Register_PhoneNumber, viewModel.OTP);
+            if (result.Error == 0)
+            {
+                viewModel.WaitForOtp = false;
+                viewModel.PhoneNumber = viewModel.Register_PhoneNumber;
+                ShowForm(loginForm);
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.SignUpSuccess);
+            }
+            else
+            {
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, result.Message);
+            }
+        }
+
+        private async void SendOtp_Clicked(object sender, EventArgs e)
+        {
+            OperationResult result = await viewModel.ForgotPassword(viewModel.LoginPhoneNum);
+            GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, result.Error == 0 ? AppResource.SentMessageToResetPassword : result.Message);
+        }
+
+        private async void CreatePassword_Clicked(object sender, EventArgs e)
+        {
+            OperationResult result = await viewModel.ConfirmForgotPasswordOTP(viewModel.LoginPhoneNum, viewModel.OTPRePass);
+            if (result.Error == 0)
+            {
+                result = await viewModel.CreatePassword(viewModel.LoginPhoneNum, viewModel.OTPRePass, viewModel.NewPass, viewModel.ConfirmNewPass);
+            }
+            if (result.Error == 0)
+            {
+                viewModel.PhoneNumber = viewModel.LoginPhoneNum;
+                ShowForm(loginForm);
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.PasswordChangedSuccessfully);
+            }
+            else
+            {
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, result.Message);
+            }
+        }
+    }
+}

@@ -1,0 +1,69 @@
+using Microsoft.AppCenter.Crashes;
+using TORTATEC.CustomerApp.Model;
+using TORTATEC.CustomerApp.Model.API;
+using TORTATEC.CustomerApp.Resources;
+using TORTATEC.CustomerApp.Utilities;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TORTATEC.CustomerApp.View.MainHome
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PersonalPage : ContentPage
+    {
+        public PersonalPage()
+        {
+            InitializeComponent();
+            genderPicker.ItemsSource = new List<string> { AppResource.Male, AppResource.Female, AppResource.Orther };
+            genderPicker.SelectedIndex = (int)viewModel.Gender - 1;
+        }
+
+        private void BackButton_Clicked(object sender, EventArgs e)
+        {
+            Application.Current.MainPage.Navigation.PopAsync();
+        }
+
+        private async void Save_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                DateTime birthDay = DateTime.MinValue;
+                viewModel.InvalidDate = !string.IsNullOrEmpty(viewModel.Day + viewModel.Month + viewModel.Year)
+                    && !DateTime.TryParseExact(viewModel.Day + "/" + viewModel.Month + "/" + viewModel.Year, "d/M/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out birthDay);
+                if (viewModel.InvalidDate)
+                {
+                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.PleaseUpdateEnoughInformation);
+                    return;
+                }
+                OperationResult result = await viewModel.UpdateProfile(new ApiProfile
+                {
+                    Oid = viewModel.Oid,
+                    Code = viewModel.Code,
+                    FullName = viewModel.FullName,
+                    Gender = genderPicker.SelectedIndex + 1,
+                    BirthDay = birthDay,
+                    ContactPhoneNumber = viewModel.PhoneNumber,
+                    ContactEmail = viewModel.Email,
+                    ContactAddress = viewModel.Address,
+                    AvatarURL = GlobalParameter.Instance.UserProfile.AvatarURL,
+                });
+                if (result.Error == 0)
+                {
+                    MessagingCenter.Instance.Send(string.Empty, "ProfileUpdated");
+                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.UpdateSuccessful);
+                }
+                else
+                {
+                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, result.Message);
+                }
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+    }
+}

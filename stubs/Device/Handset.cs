@@ -43,7 +43,7 @@ namespace Stubs.Device
             Setting("TORTATEC_DATA_DIR", dataDir, Path.GetFullPath(".device-data"));
             Directory.CreateDirectory(Environment.GetEnvironmentVariable("TORTATEC_DATA_DIR"));
             HttpWatch.Start();
-            var launcher = Assembly.Load(HeadAssembly).GetTypes()
+            var launcher = new AppProcess().LoadFromAssemblyName(new AssemblyName(HeadAssembly)).GetTypes()
                 .FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
                 ?? throw new InvalidOperationException("no activity with MainLauncher = true in " + HeadAssembly);
             var handset = new Handset();

@@ -16,11 +16,6 @@ using Xunit;
 
 namespace TORTATEC.CustomerApp.Tests
 {
-    [CollectionDefinition("app", DisableParallelization = true)]
-    public class AppCollection
-    {
-    }
-
     // The rules the app's core carries: polyline decoding, the trip → CurrentService mapping,
     // the language switch, the saved user. Each test gets its own data folder.
     [Collection("app")]

@@ -202,7 +202,7 @@ namespace Xamarin.Forms.Xaml
                 throw Bad("undeclared prefix in " + name);
             }
             string local = name.Substring(colon + 1);
-            Type type = XamlTypes.Find(xmlns.NamespaceName, local + "Extension", null) ?? XamlTypes.Find(xmlns.NamespaceName, local, null);
+            Type type = XamlTypes.Find(xmlns.NamespaceName, local + "Extension", null, builder.Root.GetType().Assembly) ?? XamlTypes.Find(xmlns.NamespaceName, local, null, builder.Root.GetType().Assembly);
             if (type == null)
             {
                 throw builder.Error(info, "Markup extension " + name + " not found in xmlns " + xmlns.NamespaceName);

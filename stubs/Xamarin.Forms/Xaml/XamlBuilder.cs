@@ -161,7 +161,7 @@ namespace Xamarin.Forms.Xaml
             {
                 throw Error(info, "Undeclared xmlns prefix \"" + prefix + "\"");
             }
-            Type type = XamlTypes.Find(xmlns.NamespaceName, text.Substring(colon + 1), null);
+            Type type = XamlTypes.Find(xmlns.NamespaceName, text.Substring(colon + 1), null, root.GetType().Assembly);
             if (type == null)
             {
                 throw Error(info, "Type " + text + " not found in xmlns " + xmlns.NamespaceName);
@@ -177,7 +177,7 @@ namespace Xamarin.Forms.Xaml
             {
                 arguments = typeArguments.Value.Split(',').Select(a => ResolveTypeName(a, element, typeArguments)).ToArray();
             }
-            Type type = XamlTypes.Find(element.Name.NamespaceName, element.Name.LocalName, arguments);
+            Type type = XamlTypes.Find(element.Name.NamespaceName, element.Name.LocalName, arguments, root.GetType().Assembly);
             if (type == null)
             {
                 throw Error(element, "Type " + element.Name.LocalName + " not found in xmlns " + element.Name.NamespaceName);
@@ -403,7 +403,7 @@ namespace Xamarin.Forms.Xaml
         {
             string localName = element.Name.LocalName;
             int dot = localName.LastIndexOf('.');
-            Type owner = XamlTypes.Find(element.Name.NamespaceName, localName.Substring(0, dot), null);
+            Type owner = XamlTypes.Find(element.Name.NamespaceName, localName.Substring(0, dot), null, root.GetType().Assembly);
             if (owner == null)
             {
                 throw Error(element, "Type " + localName.Substring(0, dot) + " not found in xmlns " + element.Name.NamespaceName);
@@ -529,7 +529,7 @@ namespace Xamarin.Forms.Xaml
             {
                 string ownerName = name.Substring(0, dot);
                 XNamespace xmlns = attribute.Name.Namespace == XNamespace.None ? element.GetDefaultNamespace() : attribute.Name.Namespace;
-                Type owner = XamlTypes.Find(xmlns.NamespaceName, ownerName, null);
+                Type owner = XamlTypes.Find(xmlns.NamespaceName, ownerName, null, root.GetType().Assembly);
                 if (owner == null)
                 {
                     return;

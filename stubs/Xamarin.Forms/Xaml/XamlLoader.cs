@@ -4,7 +4,9 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Runtime.Loader;
 using System.Xml;
 using System.Xml.Linq;
 
@@ -120,14 +122,15 @@ namespace Xamarin.Forms.Xaml
 
         static readonly string[] XNamespaces = { "Xamarin.Forms.Xaml", "System" };
 
-        static readonly ConcurrentDictionary<string, Type> cache = new ConcurrentDictionary<string, Type>();
+        static readonly ConcurrentDictionary<(AssemblyLoadContext, string), Type> cache = new ConcurrentDictionary<(AssemblyLoadContext, string), Type>();
 
-        public static Type Find(string xmlns, string name, Type[] typeArguments)
+        // home: the assembly of the page being built; its load context (the app's process on the device) is searched first.
+        public static Type Find(string xmlns, string name, Type[] typeArguments, Assembly home)
         {
             string suffix = typeArguments != null && typeArguments.Length > 0 ? "`" + typeArguments.Length : "";
             foreach (var ns in Namespaces(xmlns))
             {
-                Type type = FindByFullName(ns + "." + name + suffix);
+                Type type = FindByFullName(ns + "." + name + suffix, AssemblyLoadContext.GetLoadContext(home));
                 if (type != null)
                 {
                     return suffix.Length > 0 ? type.MakeGenericType(typeArguments) : type;
@@ -176,13 +179,13 @@ namespace Xamarin.Forms.Xaml
             }
         }
 
-        static Type FindByFullName(string fullName)
+        static Type FindByFullName(string fullName, AssemblyLoadContext context)
         {
-            if (cache.TryGetValue(fullName, out var type))
+            if (cache.TryGetValue((context, fullName), out var type))
             {
                 return type;
             }
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().OrderBy(a => AssemblyLoadContext.GetLoadContext(a) == context ? 0 : 1))
             {
                 if (assembly.IsDynamic)
                 {
@@ -191,7 +194,7 @@ namespace Xamarin.Forms.Xaml
                 type = assembly.GetType(fullName, false);
                 if (type != null)
                 {
-                    cache[fullName] = type;
+                    cache[(context, fullName)] = type;
                     return type;
                 }
             }

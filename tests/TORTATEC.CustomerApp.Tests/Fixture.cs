@@ -28,6 +28,8 @@ namespace TORTATEC.CustomerApp.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             Url = "http://127.0.0.1:" + port + "/";
+            // ApiRoute reads the address once, when GlobalParameter is first touched in this process (ServerTests, CoreTests).
+            Environment.SetEnvironmentVariable("TORTATEC_SERVER_URL", Url);
             new Thread(() => Server.Program.Main(new[] { "--urls", Url.TrimEnd('/') })) { IsBackground = true }.Start();
             Http = new HttpClient { BaseAddress = new Uri(Url) };
             for (int i = 0; i < 100; i++)

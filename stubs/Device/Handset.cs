@@ -211,6 +211,10 @@ namespace Stubs.Device
                     var fix = rest == "off" ? null : Point(rest, "gps <lat> <lng> | gps off");
                     Ui(() => Phone.Location = fix == null ? null : new Location(fix[0], fix[1]));
                     return;
+                case "photo":
+                    var photo = Need(rest, "photo <path>");
+                    Ui(() => Phone.Photo = photo);
+                    return;
                 case "maptap":
                     var point = Point(rest, "maptap <lat> <lng>");
                     Ui(() => MapTap(point[0], point[1]));

@@ -31,6 +31,9 @@ namespace Xamarin.Essentials
 
         public static string AppBuild { get; set; } = "1";
 
+        // The photo the user chooses in the picker (a file path); null = the user cancels.
+        public static string Photo { get; set; }
+
         public static string DataDirectory
         {
             get
@@ -49,6 +52,7 @@ namespace Xamarin.Essentials
             Location = null;
             AppVersion = "1.0.0";
             AppBuild = "1";
+            Photo = null;
             Requests.Clear();
             dataDirectory = ReadDataDirectory();
             Connectivity.ClearSubscribers();

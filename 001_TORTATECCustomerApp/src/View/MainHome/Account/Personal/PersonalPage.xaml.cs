@@ -6,6 +6,7 @@ using TORTATEC.CustomerApp.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -24,6 +25,30 @@ namespace TORTATEC.CustomerApp.View.MainHome
         private void BackButton_Clicked(object sender, EventArgs e)
         {
             Application.Current.MainPage.Navigation.PopAsync();
+        }
+
+        private async void Avatar_Tapped(object sender, EventArgs e)
+        {
+            try
+            {
+                FileResult photo = await MediaPicker.PickPhotoAsync();
+                if (photo == null)
+                {
+                    return;
+                }
+                OperationResult result = await viewModel.UploadAvatarProfile(photo.FullPath, photo.FileName);
+                if (result.Error == 0)
+                {
+                    GlobalParameter.Instance.UserProfile.AvatarURL = (result.DataSample as ApiResult).Data.ToString();
+                    viewModel.UserAvatar = GlobalParameter.Instance.UserProfile.AvatarURL;
+                    MessagingCenter.Instance.Send(string.Empty, "ProfileUpdated");
+                }
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, result.Message);
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
         }
 
         private async void Save_Clicked(object sender, EventArgs e)

@@ -267,31 +267,41 @@ namespace Stubs.Device
             return new[] { lat, lng };
         }
 
-        // By x:Name first, then by exact visible text, then by text containing the words; on the topmost layer.
+        // By x:Name first, then by exact visible text, then by text containing the words, then by what the screen prints
+        // for it (an image by its file name); on the topmost layer. "name #n" takes the n-th of several that match.
         Element Find(string name)
         {
             if (WaitingForUser())
             {
                 throw new DeviceError("an alert is open: answer it with alert <button>");
             }
+            var nth = System.Text.RegularExpressions.Regex.Match(name, @"^(.+?)\s+#(\d+)$");
+            var index = nth.Success ? int.Parse(nth.Groups[2].Value, CultureInfo.InvariantCulture) - 1 : 0;
+            name = nth.Success ? nth.Groups[1].Value : name;
             var screen = Shot(false);
             for (var layer = screen.Layers; layer > 0; layer--)
             {
                 var found = Find(screen.Layer(layer).ToList(), name);
-                if (found != null)
+                if (found.Count > 0)
                 {
-                    return layer == screen.Layers ? found : throw new DeviceError("\"" + name + "\" is covered by a popup");
+                    return layer != screen.Layers ? throw new DeviceError("\"" + name + "\" is covered by a popup")
+                        : index < found.Count ? found[index] : throw new DeviceError("only " + found.Count + " on the screen match \"" + name + "\"");
                 }
             }
             throw new DeviceError("nothing called \"" + name + "\" on the screen");
         }
 
-        static Element Find(List<(Element Element, string Text)> shown, string name)
+        static List<Element> Find(List<(Element Element, string Text, string Printed)> shown, string name)
         {
-            return shown.FirstOrDefault(r => r.Element.StyleId == name).Element
-                ?? shown.FirstOrDefault(r => r.Text == name).Element
-                ?? shown.FirstOrDefault(r => string.Equals(r.Text, name, StringComparison.OrdinalIgnoreCase)).Element
-                ?? shown.FirstOrDefault(r => r.Text != null && r.Text.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0).Element;
+            var ways = new Func<(Element Element, string Text, string Printed), bool>[]
+            {
+                r => r.Element.StyleId == name,
+                r => r.Text == name,
+                r => string.Equals(r.Text, name, StringComparison.OrdinalIgnoreCase),
+                r => r.Text != null && r.Text.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0,
+                r => r.Printed.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0,
+            };
+            return ways.Select(way => shown.Where(way).Select(r => r.Element).ToList()).FirstOrDefault(found => found.Count > 0) ?? new List<Element>();
         }
 
         // The element's own click, else the nearest tap gesture up to its list item; an item also gets selected in its list.
@@ -444,7 +454,7 @@ namespace Stubs.Device
         // A tap on the web map: the page's JavaScript bridge hands "lat,lng" to the web view's InvokeAction.
         void MapTap(double lat, double lng)
         {
-            foreach (var (element, _) in Shot(false).Reachable)
+            foreach (var (element, _, _) in Shot(false).Reachable)
             {
                 var invoke = element.GetType().GetMethod("InvokeAction", new[] { typeof(string) });
                 if (invoke != null)

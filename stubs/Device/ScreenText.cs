@@ -1,5 +1,5 @@
 // The screen as text: the top page, the open popups, a pending alert and the phone's requests; one line for each
-// visible element (type, #x:Name, text or value). Also finds an element by name or visible text for a command.
+// visible element (type, #x:Name, text or value). Also finds an element by name, visible text or printed line for a command.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,7 +15,7 @@ namespace Stubs.Device
     sealed class ScreenText
     {
         readonly StringBuilder text = new StringBuilder();
-        readonly List<(Element Element, string Text, int Layer)> shown = new List<(Element, string, int)>();
+        readonly List<(Element Element, string Text, string Printed, int Layer)> shown = new List<(Element, string, string, int)>();
         int layer;
 
         public override string ToString()
@@ -24,11 +24,11 @@ namespace Stubs.Device
         }
 
         // What a finger can reach, topmost layer (the last popup) first.
-        public IEnumerable<(Element Element, string Text)> Reachable => Layer(layer);
+        public IEnumerable<(Element Element, string Text, string Printed)> Reachable => Layer(layer);
 
-        public IEnumerable<(Element Element, string Text)> Layer(int index)
+        public IEnumerable<(Element Element, string Text, string Printed)> Layer(int index)
         {
-            return shown.Where(s => s.Layer == index).Select(s => (s.Element, s.Text));
+            return shown.Where(s => s.Layer == index).Select(s => (s.Element, s.Text, s.Printed));
         }
 
         public int Layers => layer;
@@ -106,7 +106,7 @@ namespace Stubs.Device
                     line += " " + value;
                 }
                 text.AppendLine(isSelected ? line + " (selected)" : line);
-                shown.Add((element, VisibleText(element), layer));
+                shown.Add((element, VisibleText(element), line.TrimStart(), layer));
                 depth++;
             }
             var inner = IsList(element) ? Get(element, "SelectedItem") : null;
@@ -189,7 +189,7 @@ namespace Stubs.Device
                 parts.Add(Get(element, "IsChecked") is bool isChecked && isChecked ? "[x]" : "[ ]");
             }
             var source = Get(element, "Source");
-            var file = Str(Get(source, "File") ?? Get(source, "Url") ?? (Get(source, "Html") != null ? "html" : null) ?? (source as string));
+            var file = Str(Get(source, "File") ?? Get(source, "Url") ?? Get(source, "Uri") ?? (Get(source, "Html") != null ? "html" : null) ?? (source as string));
             if (!string.IsNullOrEmpty(file))
             {
                 parts.Add(file);

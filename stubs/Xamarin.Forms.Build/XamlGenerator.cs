@@ -112,11 +112,8 @@ namespace Xamarin.Forms.Build
                 sb.AppendLine("        " + GeneratedCode);
                 sb.AppendLine("        private void InitializeComponent()");
                 sb.AppendLine("        {");
+                // The loader sets each x:Name field as soon as its element is created, as compiled XAML does.
                 sb.AppendLine("            global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(" + name + "));");
-                foreach (var field in fields)
-                {
-                    sb.AppendLine("            " + field.Key + " = global::Xamarin.Forms.NameScopeExtensions.FindByName<" + field.Value + ">(this, \"" + field.Key + "\");");
-                }
                 sb.AppendLine("        }");
             }
             foreach (var field in fields)

@@ -132,12 +132,13 @@ namespace Xamarin.Forms
             OnPropertyChanging(property.PropertyName);
             property.PropertyChanging?.Invoke(this, old, value);
             slot.Value = value;
-            property.PropertyChanged?.Invoke(this, old, value);
-            OnPropertyChanged(property.PropertyName);
+            // As Xamarin.Forms: the binding pushes to its source, then PropertyChanged, then the property's callback.
             if (origin != Origin.Binding && slot.Binding != null)
             {
                 slot.Binding.PushToSource();
             }
+            OnPropertyChanged(property.PropertyName);
+            property.PropertyChanged?.Invoke(this, old, value);
         }
 
         public void ClearValue(BindableProperty property)

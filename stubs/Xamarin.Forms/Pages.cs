@@ -272,12 +272,15 @@ namespace Xamarin.Forms
             return Task.CompletedTask;
         }
 
+        // On a phone an awaited push finishes after its animation, on a later turn of the UI loop.
+        static async Task Animation() => await Task.Yield();
+
         public Task PushAsync(Page page) => PushAsync(page, true);
 
         public Task PushAsync(Page page, bool animated)
         {
             RequireNavigationPage(nameof(PushAsync)).Push(page);
-            return Task.CompletedTask;
+            return Animation();
         }
 
         public Task PushModalAsync(Page page) => PushModalAsync(page, true);
@@ -285,7 +288,7 @@ namespace Xamarin.Forms
         public Task PushModalAsync(Page page, bool animated)
         {
             App.PushModal(page);
-            return Task.CompletedTask;
+            return Animation();
         }
     }
 

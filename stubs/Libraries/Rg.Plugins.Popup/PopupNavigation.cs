@@ -40,7 +40,7 @@ namespace Rg.Plugins.Popup.Services
                 page.Parent = Application.Current;
                 stack.Add(page);
                 page.SendAppearing();
-                return Task.CompletedTask;
+                return Animation(animate);
             }
 
             public Task PopAsync(bool animate = true)
@@ -56,7 +56,7 @@ namespace Rg.Plugins.Popup.Services
                     throw new IndexOutOfRangeException("No Page in PopupStack");
                 while (stack.Count > 0)
                     RemovePageAsync(stack[stack.Count - 1], animate);
-                return Task.CompletedTask;
+                return Animation(animate);
             }
 
             public Task RemovePageAsync(PopupPage page, bool animate = true)
@@ -65,7 +65,14 @@ namespace Rg.Plugins.Popup.Services
                     throw new InvalidOperationException("The page has not been pushed yet or has been removed already");
                 page.SendDisappearing();
                 page.Parent = null;
-                return Task.CompletedTask;
+                return Animation(animate);
+            }
+
+            // As on a phone, an animated push or pop finishes on a later turn of the UI loop.
+            static async Task Animation(bool animate)
+            {
+                if (animate)
+                    await Task.Yield();
             }
         }
     }

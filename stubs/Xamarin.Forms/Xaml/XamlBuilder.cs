@@ -117,10 +117,29 @@ namespace Xamarin.Forms.Xaml
             }
             names[name] = value;
             scope.RegisterName(name, value);
+            // As compiled XAML: the page's x:Name field is set as soon as its element is created, before its properties.
+            var field = outer == null ? FindField(root.GetType(), name) : null;
+            if (field != null && field.FieldType.IsInstanceOfType(value))
+            {
+                field.SetValue(root, value);
+            }
             if (value is Element element && string.IsNullOrEmpty(element.StyleId))
             {
                 element.StyleId = name;
             }
+        }
+
+        static FieldInfo FindField(Type type, string name)
+        {
+            for (var t = type; t != null; t = t.BaseType)
+            {
+                var field = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+                if (field != null)
+                {
+                    return field;
+                }
+            }
+            return null;
         }
 
         public object FindResource(string key, object target, IXmlLineInfo info)

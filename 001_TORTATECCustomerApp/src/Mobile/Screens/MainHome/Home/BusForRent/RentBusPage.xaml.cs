@@ -22,6 +22,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
         public RentBusPage()
         {
             InitializeComponent();
+            listPolicyByTime.ItemTemplate = CreateBusItemTemplate();
             GenerateGUI();
         }
 

@@ -1,8 +1,5 @@
 using System;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
-using Newtonsoft.Json.Linq;
 using Server;
 using Stubs.Device;
 using Xunit;
@@ -21,50 +18,6 @@ namespace TORTATEC.CustomerApp.Tests
             this.server = server;
         }
 
-        static Customer NewCustomer(int score = 0)
-        {
-            lock (Program.S)
-            {
-                string phone = "098" + new Random().Next(1000000, 9999999);
-                var c = Program.S.Add(new Customer { Phone = phone, Password = "123456", FullName = "Lê Thị Hoa", Score = score });
-                c.Active = true;
-                return c;
-            }
-        }
-
-        // Logs in through the app's LoginPage on a phone with this data folder, then closes the app.
-        string SavedLogin(Customer c)
-        {
-            string data = ServerFixture.NewDataDir();
-            using (var phone = server.Start(data))
-            {
-                phone.Do("tap English");
-                phone.Do("tap Log in");
-                phone.Do("type \"Phone number\" " + c.Phone);
-                phone.Do("type Password 123456");
-                Assert.Contains(c.FullName, phone.Do("tap Log in"));
-            }
-            return data;
-        }
-
-        // Books a rent by the hour at Chợ Bến Thành through the server's routes, as the app would.
-        void Book(Customer c)
-        {
-            var login = server.Http.PostAsync("api/Customer/Login", Json(new { LoginPhoneNumber = c.Phone, Password = "123456" })).Result;
-            string token = (string)JObject.Parse(login.Content.ReadAsStringAsync().Result)["Token"];
-            var booking = new HttpRequestMessage(HttpMethod.Post, "api/SalesOrder/Booking")
-            {
-                Content = Json(new { ServiceType = 70, Estimate = "01:00:00", Locations = new[] { new { Address = "Chợ Bến Thành", AddressLat = 10.7725, AddressLng = 106.698 } } })
-            };
-            booking.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
-            Assert.Equal(0, (int)JObject.Parse(server.Http.SendAsync(booking).Result.Content.ReadAsStringAsync().Result)["ErrorCode"]);
-        }
-
-        static StringContent Json(object body)
-        {
-            return new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
-        }
-
         static object HomeViewModel(Handset phone)
         {
             return phone.OnUi(() => ((Xamarin.Forms.Element)((Xamarin.Forms.Element)phone.App.MainPage.Navigation.NavigationStack[0]).FindByName("home")).BindingContext);
@@ -73,9 +26,9 @@ namespace TORTATEC.CustomerApp.Tests
         [Fact]
         public void SavedLoginShowsNamePointsHubAndRunningOrder()
         {
-            var c = NewCustomer(120);
-            string data = SavedLogin(c);
-            Book(c);
+            var c = server.NewCustomer(120);
+            string data = server.SavedLogin(c);
+            server.Book(c);
             using (var phone = server.Start(data))
             {
                 string home = phone.Screen();
@@ -95,8 +48,8 @@ namespace TORTATEC.CustomerApp.Tests
         [Fact]
         public void RejectedTokenLogsOut()
         {
-            var c = NewCustomer();
-            string data = SavedLogin(c);
+            var c = server.NewCustomer();
+            string data = server.SavedLogin(c);
             lock (Program.S)
             {
                 Program.S.RevokeTokens(c.Oid);
@@ -170,9 +123,9 @@ namespace TORTATEC.CustomerApp.Tests
         [Fact]
         public void ResumeRereadsTheOrderAndLeavesFindBus()
         {
-            var c = NewCustomer();
-            string data = SavedLogin(c);
-            Book(c);
+            var c = server.NewCustomer();
+            string data = server.SavedLogin(c);
+            server.Book(c);
             using (var phone = server.Start(data))
             {
                 Assert.Contains("FindBusPage", phone.Do("tap Finding a driver"));

@@ -468,11 +468,8 @@ namespace Stubs.Device
 
         public void Dispose()
         {
+            // The app's process ends: what its connections still post to the phone is lost.
             ui.Dispose();
-            if (Xamarin.Forms.Device.PlatformServices == ui)
-            {
-                Xamarin.Forms.Device.PlatformServices = null;
-            }
         }
 
         sealed class DeviceError : Exception

@@ -16,6 +16,9 @@ namespace Stubs.Device
         const int QuietMs = 150;
         const int RecentMs = 10000;
 
+        // The phone whose app started the running code: it flows with the code into its tasks, timers and connections.
+        static readonly AsyncLocal<UiThread> process = new AsyncLocal<UiThread>();
+
         readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         readonly HashSet<Timer> timers = new HashSet<Timer>();
         readonly List<long> operations = new List<long>();
@@ -38,6 +41,7 @@ namespace Stubs.Device
         void Loop()
         {
             SetSynchronizationContext(this);
+            process.Value = this;
             foreach (var work in queue.GetConsumingEnumerable())
             {
                 working = true;
@@ -57,8 +61,21 @@ namespace Stubs.Device
             }
         }
 
+        // Work that an app posts goes to its own phone's UI thread, and is lost once that app is closed (its process
+        // ended); code from outside any app (tests, a closed device's caller) runs at once, as Device does unset.
         void Enqueue(Action work)
         {
+            var owner = process.Value;
+            if (owner != null && owner != this)
+            {
+                owner.Enqueue(work);
+                return;
+            }
+            if (owner == null && queue.IsAddingCompleted)
+            {
+                work();
+                return;
+            }
             lastWork = Now;
             try
             {

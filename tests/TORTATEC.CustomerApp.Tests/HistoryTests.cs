@@ -1,0 +1,47 @@
+using Server;
+using Xunit;
+
+namespace TORTATEC.CustomerApp.Tests
+{
+    // Jobs 30–33: order history and its bills, tickets, trips and notifications, through the device against the server.
+    [Collection("app")]
+    public class HistoryTests
+    {
+        readonly ServerFixture server;
+
+        public HistoryTests(ServerFixture server)
+        {
+            this.server = server;
+        }
+
+        [Fact]
+        public void HistoryOpensAPastBillAndACancelledOrderHasNone()
+        {
+            var c = server.NewCustomer();
+            string data = server.SavedLogin(c);
+            server.Book(c);
+            foreach (var step in new[] { "accept", "arrived", "onboard", "complete", "paid" })
+            {
+                server.Operator(step + "?phone=" + c.Phone);
+            }
+            server.Book(c);
+            string code;
+            lock (Program.S)
+            {
+                var order = Program.S.ActiveOrder(c.Oid);
+                (order.Status, code) = (Codes.Obsolete, order.Code);
+            }
+            using (var phone = server.Start(data))
+            {
+                phone.Do("tap personal_label");
+                string list = phone.Do("tap History");
+                Assert.True(list.Contains("Cancelled"), list);
+                string bill = phone.Do("tap Paid");
+                Assert.Contains("HistoryPaymentByHourPage", bill);
+                Assert.Contains("360,000 VNĐ", bill);
+                Assert.Contains("OrderHistoryPage", phone.Do("tap back.png"));
+                Assert.Contains("The trip was cancelled, so there is no bill", phone.Do("tap " + code));
+            }
+        }
+    }
+}

@@ -321,6 +321,35 @@ namespace TORTATEC.CustomerApp.View.MainHome
                 }
             };
 
+            // services
+            var routesLabel = new Label { Style = menuLabel };
+            routesLabel.SetBinding(Label.TextProperty, Translate("FixedRouteTrip"));
+            var carLabel = new Label { Style = menuLabel };
+            carLabel.SetBinding(Label.TextProperty, Translate("TaxiByKilometer"));
+            var tourLabel = new Label { Style = menuLabel };
+            tourLabel.SetBinding(Label.TextProperty, Translate("TourTrip"));
+
+            var servicesStack = new StackLayout
+            {
+                Children = { Tile(routesLabel, BusRoutes_Tapped), Tile(carLabel, CarService_Tapped), Tile(tourLabel, NotDestruction_Tapped) }
+            };
+
+            // news
+            var newsLabel = new Label { Style = headerLabel };
+            newsLabel.SetBinding(Label.TextProperty, Translate("ExploreNews"));
+
+            var newsStack = new StackLayout
+            {
+                Children =
+                {
+                    newsLabel,
+                    Tile(new Label { Text = "Map 3D/360 - Khám phá TP.HCM như người bản địa", Style = menuLabel }, News0_Clicked),
+                    Tile(new Label { Text = "Du lịch TP.HCM tăng trưởng vượt bậc, đạt mức cao nhất trong 5 năm qua", Style = menuLabel }, News1_Clicked),
+                    Tile(new Label { Text = "Bò bía – món ăn hoài niệm tuổi thơ", Style = menuLabel }, News2_Clicked),
+                    Tile(new Label { Text = "Đi đâu ăn ngon ở TP.HCM? Gọi ngay Tổng đài 1022-nhánh số 8", Style = menuLabel }, News3_Clicked)
+                }
+            };
+
             var bannerImage = new Image
             {
                 Source = "MEX_BUGGY.png",
@@ -403,7 +432,7 @@ namespace TORTATEC.CustomerApp.View.MainHome
                 {
                     Margin = new Thickness(0, 0, 0, 15),
                     HorizontalOptions = LayoutOptions.Center,
-                    Children = { scoreGrid, bookingGrid, bannerImage, languageGrid, sloganLabel }
+                    Children = { scoreGrid, bookingGrid, servicesStack, bannerImage, newsStack, languageGrid, sloganLabel }
                 }
             };
             Grid.SetRow(scrollView, 1);
@@ -483,6 +512,21 @@ namespace TORTATEC.CustomerApp.View.MainHome
                 },
                 Children = { header, scrollView, orderPanel }
             };
+        }
+
+        private static PancakeView Tile(Label label, EventHandler tapped)
+        {
+            var tap = new TapGestureRecognizer();
+            tap.Tapped += tapped;
+            var tile = new PancakeView
+            {
+                CornerRadius = 10,
+                Margin = new Thickness(10, 5),
+                Border = new Border { Thickness = 1, Color = Color.Gray },
+                Content = label
+            };
+            tile.GestureRecognizers.Add(tap);
+            return tile;
         }
 
         private static BindingBase Translate(string key)

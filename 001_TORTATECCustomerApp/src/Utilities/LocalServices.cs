@@ -162,6 +162,7 @@ namespace TORTATEC.CustomerApp.Utilities
         public void ResetUserService()
         {
             GlobalParameter.Instance.CurrentService = new CurrentUserService();
+            MessagingCenter.Instance.Send(string.Empty, "IdleState");
         }
 
         // Sends "ScoreUpdated" with the server's score, or -9999 when it could not be read.

@@ -21,6 +21,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             MainPage.MoveOnEvent += TripStateChanged;
             MainPage.UpdatePolylineEvent += TripStateChanged;
             MainPage.MessageDescriptionEvent += TripStateChanged;
+            MessagingCenter.Instance.Subscribe<string>(this, "HasOrder", message => TripStateChanged(this, EventArgs.Empty));
         }
 
         protected override void OnAppearing()
@@ -75,7 +76,6 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                 if (result.Error == 0)
                 {
                     GlobalParameter.Instance.LocalServices.ResetUserService();
-                    MessagingCenter.Instance.Send(string.Empty, "IdleState");
                     await Application.Current.MainPage.Navigation.PopToRootAsync();
                 }
                 else

@@ -30,6 +30,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 if (CancelTrip.Error == 0)
                 {
                     Utilities.GlobalParameter.Instance.LocalServices.ResetUserService();
+                    await PopupNavigation.Instance.PopAsync(true);
                     await Navigation.PopToRootAsync();
                 }
                 else

@@ -1,5 +1,6 @@
 using Microsoft.AppCenter.Crashes;
 using TORTATEC.CustomerApp.Model;
+using TORTATEC.CustomerApp.Model.API;
 using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Utilities;
 using System;
@@ -39,10 +40,50 @@ namespace TORTATEC.CustomerApp.View.Login
             ShowForm(forgotForm);
         }
 
+        // A phone in the wrong format is refused before the server; an empty one is left to the view model's checks.
+        private bool PhoneRefused(string phone)
+        {
+            if (string.IsNullOrEmpty(phone) || viewModel.ValidateVNPhoneNumber(phone))
+            {
+                return false;
+            }
+            GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.PhoneNumberIsInWrongFormat);
+            return true;
+        }
+
+        // While the code waits, the seconds left from the server's OTPDuration; then the button resends it.
+        private async void StartCountDown()
+        {
+            viewModel.WaitForOtp = true;
+            viewModel.OtpButtonTitle = AppResource.Confirm;
+            OperationResult setting = await viewModel.GetSettingInfo();
+            int seconds = setting.Error == 0 ? (setting.DataSample as ResponseSettingInfo).OTPDuration : 0;
+            viewModel.CountDown = seconds + " " + AppResource.second;
+            Device.StartTimer(TimeSpan.FromSeconds(1), () =>
+            {
+                if (viewModel.WaitForOtp && --seconds > 0)
+                {
+                    viewModel.CountDown = seconds + " " + AppResource.second;
+                    return true;
+                }
+                if (viewModel.WaitForOtp)
+                {
+                    viewModel.WaitForOtp = false;
+                    viewModel.CountDown = string.Empty;
+                    viewModel.OtpButtonTitle = AppResource.ResendOTP;
+                }
+                return false;
+            });
+        }
+
         private async void Login_Clicked(object sender, EventArgs e)
         {
             try
             {
+                if (PhoneRefused(viewModel.PhoneNumber))
+                {
+                    return;
+                }
                 OperationResult result = await viewModel.Login(viewModel.PhoneNumber, viewModel.Password);
                 if (result.Error == 0)
                 {
@@ -52,7 +93,8 @@ namespace TORTATEC.CustomerApp.View.Login
                 }
                 else
                 {
-                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, result.Message);
+                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, result.Error == 1 ? AppResource.AccountNotExists
+                        : result.Error == 2 ? AppResource.PleaseUseTheForgotPasswordFunction : AppResource.ThereWasAnUnknownErrorWhileLoggingIn);
                 }
             }
             catch (Exception ex)
@@ -63,11 +105,15 @@ namespace TORTATEC.CustomerApp.View.Login
 
         private async void Register_Clicked(object sender, EventArgs e)
         {
+            if (PhoneRefused(viewModel.Register_PhoneNumber))
+            {
+                return;
+            }
             OperationResult result = await viewModel.Register(viewModel.Register_FullName, viewModel.Register_PhoneNumber, viewModel.Register_Mail, viewModel.Register_Password, viewModel.Register_ConfirmPassword);
             if (result.Error == 0)
             {
-                viewModel.WaitForOtp = true;
                 ShowForm(otpForm);
+                StartCountDown();
             }
             else
             {
@@ -77,6 +123,16 @@ namespace TORTATEC.CustomerApp.View.Login
 
         private async void ConfirmOtp_Clicked(object sender, EventArgs e)
         {
+            if (!viewModel.WaitForOtp)
+            {
+                OperationResult resent = await viewModel.Register(viewModel.Register_FullName, viewModel.Register_PhoneNumber, viewModel.Register_Mail, viewModel.Register_Password, viewModel.Register_ConfirmPassword);
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, resent.Error == 0 ? AppResource.OTPCodeHasBeenSentAgain : resent.Message);
+                if (resent.Error == 0)
+                {
+                    StartCountDown();
+                }
+                return;
+            }
             OperationResult result = await viewModel.ConfirmRegisterOTP(viewModel.Register_PhoneNumber, viewModel.OTP);
             if (result.Error == 0)
             {
@@ -93,6 +149,10 @@ namespace TORTATEC.CustomerApp.View.Login
 
         private async void SendOtp_Clicked(object sender, EventArgs e)
         {
+            if (PhoneRefused(viewModel.LoginPhoneNum))
+            {
+                return;
+            }
             OperationResult result = await viewModel.ForgotPassword(viewModel.LoginPhoneNum);
             GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, result.Error == 0 ? AppResource.SentMessageToResetPassword : result.Message);
         }

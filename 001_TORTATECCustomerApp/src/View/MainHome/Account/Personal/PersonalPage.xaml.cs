@@ -1,6 +1,7 @@
 using Microsoft.AppCenter.Crashes;
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
+using TORTATEC.CustomerApp.Model.Data;
 using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Utilities;
 using System;
@@ -27,6 +28,20 @@ namespace TORTATEC.CustomerApp.View.MainHome
             Application.Current.MainPage.Navigation.PopAsync();
         }
 
+        // The user saved on the phone, which App restores at start, follows the saved profile.
+        private void SaveUser()
+        {
+            DataPersonalInfor user = GlobalParameter.Instance.DbService.GetDbUserInfo();
+            user.FullName = GlobalParameter.Instance.UserProfile.FullName;
+            user.Gender = GlobalParameter.Instance.UserProfile.Gender;
+            user.BirthDay = GlobalParameter.Instance.UserProfile.BirthDay;
+            user.ContactPhoneNumber = GlobalParameter.Instance.UserProfile.ContactPhoneNumber;
+            user.ContactEmail = GlobalParameter.Instance.UserProfile.ContactEmail;
+            user.ContactAddress = GlobalParameter.Instance.UserProfile.ContactAddress;
+            user.Avatar = GlobalParameter.Instance.UserProfile.AvatarURL;
+            GlobalParameter.Instance.DbService.InsertUserTable(user);
+        }
+
         private async void Avatar_Tapped(object sender, EventArgs e)
         {
             try
@@ -41,6 +56,7 @@ namespace TORTATEC.CustomerApp.View.MainHome
                 {
                     GlobalParameter.Instance.UserProfile.AvatarURL = (result.DataSample as ApiResult).Data.ToString();
                     viewModel.UserAvatar = GlobalParameter.Instance.UserProfile.AvatarURL;
+                    SaveUser();
                     MessagingCenter.Instance.Send(string.Empty, "ProfileUpdated");
                 }
                 GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, result.Message);
@@ -77,6 +93,7 @@ namespace TORTATEC.CustomerApp.View.MainHome
                 });
                 if (result.Error == 0)
                 {
+                    SaveUser();
                     MessagingCenter.Instance.Send(string.Empty, "ProfileUpdated");
                     GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.UpdateSuccessful);
                 }

@@ -188,7 +188,7 @@ namespace Stubs.Device
                     return;
                 case "type":
                     var (entryName, typed) = Split(rest);
-                    Ui(() => TypeInto(Find(Need(entryName, "type <name> <text>")), typed));
+                    Ui(() => TypeInto(Find(Need(entryName, "type <name> <text>"), element => Has(element, "Placeholder")), typed));
                     return;
                 case "pick":
                     var (pickerName, choice) = Split(rest);
@@ -269,7 +269,8 @@ namespace Stubs.Device
 
         // By x:Name first, then by exact visible text, then by text containing the words, then by what the screen prints
         // for it (an image by its file name); on the topmost layer. "name #n" takes the n-th of several that match.
-        Element Find(string name)
+        // Typing looks only at what takes text input.
+        Element Find(string name, Func<Element, bool> accepts = null)
         {
             if (WaitingForUser())
             {
@@ -281,7 +282,7 @@ namespace Stubs.Device
             var screen = Shot(false);
             for (var layer = screen.Layers; layer > 0; layer--)
             {
-                var found = Find(screen.Layer(layer).ToList(), name);
+                var found = Find(screen.Layer(layer).Where(r => accepts == null || accepts(r.Element)).ToList(), name);
                 if (found.Count > 0)
                 {
                     return layer != screen.Layers ? throw new DeviceError("\"" + name + "\" is covered by a popup")

@@ -206,5 +206,76 @@ namespace TORTATEC.CustomerApp.Tests
                 Assert.Equal("Lê Thị Hoa", c.FullName);
             }
         }
+
+        // Job 14: a valid change, then the new password logs in.
+        [Fact]
+        public void ChangedPasswordLogsIn()
+        {
+            var c = server.NewCustomer();
+            using (var phone = server.Start(server.SavedLogin(c)))
+            {
+                phone.Do("tap Account");
+                phone.Do("tap Change password");
+                phone.Do("type \"Enter old password\" 123456");
+                phone.Do("type \"Enter new password\" abcdef");
+                phone.Do("type \"Retype new password\" abcdef");
+                Assert.Contains("PersonalView", phone.Do("tap Confirm"));
+            }
+            using (var phone = server.Start())
+            {
+                phone.Do("tap English");
+                phone.Do("tap Log in");
+                phone.Do("type \"Phone number\" " + c.Phone);
+                phone.Do("type Password abcdef");
+                Assert.Contains(c.FullName, phone.Do("tap Log in"));
+            }
+        }
+
+        [Fact]
+        public void ChangePasswordChecksShortSameAndWrongOldPassword()
+        {
+            var c = server.NewCustomer();
+            using (var phone = server.Start(server.SavedLogin(c)))
+            {
+                phone.Do("tap Account");
+                phone.Do("tap Change password");
+                phone.Do("type \"Enter old password\" 123456");
+                phone.Do("type \"Enter new password\" abc");
+                phone.Do("type \"Retype new password\" abc");
+                Assert.Contains("Please enter the information as required", phone.Do("tap Confirm"));
+                phone.Do("tap OK");
+                phone.Do("type \"BorderlessEntry #2\" 123456");
+                Assert.Contains("The new password is the same as the old one", phone.Do("type \"BorderlessEntry #3\" 123456"));
+                phone.Do("type \"BorderlessEntry #1\" 111111");
+                phone.Do("type \"BorderlessEntry #2\" abcdef");
+                phone.Do("type \"BorderlessEntry #3\" abcdef");
+                Assert.Contains("The old password is incorrect!", phone.Do("tap Confirm"));
+            }
+            Assert.Equal(Store.Hash("123456"), c.PasswordHash);
+        }
+
+        // Job 15: the right password closes the account; empty, short and wrong ones are refused first.
+        [Fact]
+        public void CloseAccountWithThePassword()
+        {
+            var c = server.NewCustomer();
+            using (var phone = server.Start(server.SavedLogin(c)))
+            {
+                phone.Do("tap Account");
+                phone.Do("tap Close account");
+                Assert.Contains("Please fill in all information", phone.Do("tap Confirm"));
+                phone.Do("tap OK");
+                phone.Do("type \"Enter your password\" 123");
+                Assert.Contains("Please enter the information as required", phone.Do("tap Confirm"));
+                phone.Do("tap OK");
+                phone.Do("type BorderlessEntry 111111");
+                Assert.Contains("Update failed", phone.Do("tap Confirm"));
+                phone.Do("tap OK");
+                Assert.NotNull(Program.S.Find(c.Phone));
+                phone.Do("type BorderlessEntry 123456");
+                Assert.Contains("Your account has been closed!", phone.Do("tap Confirm"));
+            }
+            Assert.Null(Program.S.Find(c.Phone));
+        }
     }
 }

@@ -43,5 +43,37 @@ namespace TORTATEC.CustomerApp.Tests
                 Assert.Contains("The trip was cancelled, so there is no bill", phone.Do("tap " + code));
             }
         }
+
+        // Job 32: the heart of an unmarked trip marks it.
+        [Fact]
+        public void MyTripsMarksAFavourite()
+        {
+            using (var phone = server.Start(server.SavedLogin(server.NewCustomer())))
+            {
+                phone.Do("tap Account");
+                string trips = phone.Do("tap Trip completed");
+                Assert.Contains("MyTripsPage", trips);
+                int marked = Count(trips, "favourite_on.png");
+                Assert.Equal(marked + 1, Count(phone.Do("tap favourite_off.png"), "favourite_on.png"));
+            }
+        }
+
+        // Job 33: the bell on Home opens the notifications.
+        [Fact]
+        public void BellOpensNotifications()
+        {
+            using (var phone = server.Start(server.SavedLogin(server.NewCustomer())))
+            {
+                string notifications = phone.Do("tap bell.png");
+                Assert.Contains("NotificationPage", notifications);
+                Assert.Contains("Kết thúc chuyến đi", notifications);
+                Assert.Contains("HomeView", phone.Do("tap back.png"));
+            }
+        }
+
+        static int Count(string screen, string text)
+        {
+            return screen.Split(text).Length - 1;
+        }
     }
 }

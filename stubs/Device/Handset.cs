@@ -184,7 +184,7 @@ namespace Stubs.Device
                 case "quit":
                     return;
                 case "tap":
-                    Ui(() => Tap(Find(Need(rest, "tap <name or text>"))));
+                    Ui(() => Tap(Find(Need(Unquote(rest), "tap <name or text>"))));
                     return;
                 case "type":
                     var (entryName, typed) = Split(rest);
@@ -195,7 +195,7 @@ namespace Stubs.Device
                     Ui(() => Pick(Find(Need(pickerName, "pick <name> <item>")), Need(choice, "pick <name> <item>")));
                     return;
                 case "toggle":
-                    Ui(() => Toggle(Find(Need(rest, "toggle <name>"))));
+                    Ui(() => Toggle(Find(Need(Unquote(rest), "toggle <name>"))));
                     return;
                 case "back":
                     Ui(Back);
@@ -254,6 +254,11 @@ namespace Stubs.Device
             }
             var space = s.IndexOf(' ');
             return space < 0 ? (s, "") : (s.Substring(0, space), s.Substring(space + 1));
+        }
+
+        static string Unquote(string s)
+        {
+            return s.Length > 1 && s.StartsWith("\"") && s.EndsWith("\"") ? s.Substring(1, s.Length - 2) : s;
         }
 
         static double[] Point(string s, string usage)

@@ -184,18 +184,18 @@ namespace Stubs.Device
                 case "quit":
                     return;
                 case "tap":
-                    Ui(() => Tap(Find(Need(rest, "tap <name or text>"))));
+                    Ui(() => Tap(Find(Need(Unquote(rest), "tap <name or text>"))));
                     return;
                 case "type":
                     var (entryName, typed) = Split(rest);
-                    Ui(() => TypeInto(Find(Need(entryName, "type <name> <text>")), typed));
+                    Ui(() => TypeInto(Find(Need(entryName, "type <name> <text>"), element => Has(element, "Placeholder")), typed));
                     return;
                 case "pick":
                     var (pickerName, choice) = Split(rest);
                     Ui(() => Pick(Find(Need(pickerName, "pick <name> <item>")), Need(choice, "pick <name> <item>")));
                     return;
                 case "toggle":
-                    Ui(() => Toggle(Find(Need(rest, "toggle <name>"))));
+                    Ui(() => Toggle(Find(Need(Unquote(rest), "toggle <name>"))));
                     return;
                 case "back":
                     Ui(Back);
@@ -256,6 +256,11 @@ namespace Stubs.Device
             return space < 0 ? (s, "") : (s.Substring(0, space), s.Substring(space + 1));
         }
 
+        static string Unquote(string s)
+        {
+            return s.Length > 1 && s.StartsWith("\"") && s.EndsWith("\"") ? s.Substring(1, s.Length - 2) : s;
+        }
+
         static double[] Point(string s, string usage)
         {
             var parts = s.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
@@ -269,7 +274,8 @@ namespace Stubs.Device
 
         // By x:Name first, then by exact visible text, then by text containing the words, then by what the screen prints
         // for it (an image by its file name); on the topmost layer. "name #n" takes the n-th of several that match.
-        Element Find(string name)
+        // Typing looks only at what takes text input.
+        Element Find(string name, Func<Element, bool> accepts = null)
         {
             if (WaitingForUser())
             {
@@ -281,7 +287,7 @@ namespace Stubs.Device
             var screen = Shot(false);
             for (var layer = screen.Layers; layer > 0; layer--)
             {
-                var found = Find(screen.Layer(layer).ToList(), name);
+                var found = Find(screen.Layer(layer).Where(r => accepts == null || accepts(r.Element)).ToList(), name);
                 if (found.Count > 0)
                 {
                     return layer != screen.Layers ? throw new DeviceError("\"" + name + "\" is covered by a popup")
@@ -468,11 +474,8 @@ namespace Stubs.Device
 
         public void Dispose()
         {
+            // The app's process ends: what its connections still post to the phone is lost.
             ui.Dispose();
-            if (Xamarin.Forms.Device.PlatformServices == ui)
-            {
-                Xamarin.Forms.Device.PlatformServices = null;
-            }
         }
 
         sealed class DeviceError : Exception

@@ -23,17 +23,13 @@ namespace TORTATEC.CustomerApp.Tests
         // A new customer logged in on a new phone whose GPS stands at Chợ Bến Thành, on RentBusPage.
         Handset RentBusPage(out Customer c)
         {
-            lock (Program.S)
-            {
-                c = Program.S.Add(new Customer { Phone = "097" + new Random().Next(1000000, 9999999), Password = "123456", FullName = "Trần Minh Khoa" });
-                c.Active = true;
-            }
+            c = server.NewCustomer();
             var phone = server.Start();
             phone.Do("tap English");
             phone.Do("tap Log in");
             phone.Do("type \"Phone number\" " + c.Phone);
             phone.Do("type Password 123456");
-            Assert.Contains("Trần Minh Khoa", phone.Do("tap Log in"));
+            Assert.Contains(c.FullName, phone.Do("tap Log in"));
             phone.Do("gps " + BenThanh);
             Assert.Contains("RentBusPage", phone.Do("tap NorleVio electric car"));
             return phone;
@@ -115,7 +111,7 @@ namespace TORTATEC.CustomerApp.Tests
                 Assert.Contains("#PhoneNotice \"Wrong format\"", phone.Do("type " + c.Phone + " 090123"));
                 Assert.Contains("The phone number is in the wrong format", phone.Do("tap Book your trip now"));
                 phone.Do("tap OK");
-                phone.Do("type \"Trần Minh Khoa\"");
+                phone.Do("type \"" + c.FullName + "\"");
                 Assert.Contains("Full name cannot be empty", phone.Do("tap Book your trip now"));
                 Assert.Null(LastOrder(c));
             }

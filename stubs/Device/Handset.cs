@@ -336,7 +336,8 @@ namespace Stubs.Device
                         clicked = element;
                     }
                 }
-                if (element.Parent != null && IsList(element.Parent))
+                // As on a phone, a list whose SelectionMode is None selects nothing on a tap.
+                if (element.Parent != null && IsList(element.Parent) && Get(element.Parent, "SelectionMode")?.ToString() != "None")
                 {
                     Set(element.Parent, "SelectedItem", element.BindingContext);
                     selected = true;

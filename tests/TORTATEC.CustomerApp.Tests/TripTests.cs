@@ -19,20 +19,14 @@ namespace TORTATEC.CustomerApp.Tests
             this.server = server;
         }
 
-        // Logs in through the app, books through the server's routes, and lets the app read the order anew (sleep,
-        // resume): Home's panel shows it. One start only: a closed phone's hub connection would still get the pushes.
+        // A saved login, an order booked through the server's routes, then a start: Home's panel shows the order.
         Handset Booked(Customer c, Action change = null)
         {
-            var phone = server.Start();
-            phone.Do("tap English");
-            phone.Do("tap Log in");
-            phone.Do("type \"Phone number\" " + c.Phone);
-            phone.Do("type Password 123456");
-            phone.Do("tap Log in");
+            string data = server.SavedLogin(c);
             server.Book(c);
             change?.Invoke();
-            phone.Do("sleep");
-            Assert.Contains("Finding a driver", phone.Do("resume"));
+            var phone = server.Start(data);
+            Assert.Contains("Finding a driver", phone.Screen());
             return phone;
         }
 

@@ -1,5 +1,5 @@
 // The screen as text: the top page, the open popups, a pending alert and the phone's requests; one line for each
-// visible element (type, #x:Name, text or value). Also finds an element by name, visible text or printed line for a command.
+// visible element (type, #x:Name, text or value) and each one that takes a tap. Also finds an element by name, visible text or printed line for a command.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -94,7 +94,9 @@ namespace Stubs.Device
             }
             var value = Value(element);
             var isSelected = selected != null && element.BindingContext == selected;
-            if (value != null || !string.IsNullOrEmpty(element.StyleId) || isSelected)
+            // An element a finger can tap shows even while it is empty (a blank address label, a card built in code).
+            var tappable = element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
+            if (value != null || !string.IsNullOrEmpty(element.StyleId) || isSelected || tappable)
             {
                 var line = new string(' ', depth * 2) + TypeName(element);
                 if (!string.IsNullOrEmpty(element.StyleId))

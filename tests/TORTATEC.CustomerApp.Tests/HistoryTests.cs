@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Linq;
 using Server;
 using Xunit;
 
@@ -24,6 +26,11 @@ namespace TORTATEC.CustomerApp.Tests
             {
                 server.Operator(step + "?phone=" + c.Phone);
             }
+            double total;
+            lock (Program.S)
+            {
+                total = Program.S.Orders.Last(o => o.CustomerOid == c.Oid).Total;
+            }
             server.Book(c);
             string code;
             lock (Program.S)
@@ -38,7 +45,7 @@ namespace TORTATEC.CustomerApp.Tests
                 Assert.True(list.Contains("Cancelled"), list);
                 string bill = phone.Do("tap Paid");
                 Assert.Contains("HistoryPaymentByHourPage", bill);
-                Assert.Contains("360,000 VNĐ", bill);
+                Assert.Contains("\"" + total.ToString("N0", CultureInfo.InvariantCulture) + " VNĐ\"", bill);
                 Assert.Contains("OrderHistoryPage", phone.Do("tap back.png"));
                 Assert.Contains("The trip was cancelled, so there is no bill", phone.Do("tap " + code));
             }

@@ -1,5 +1,6 @@
 // The screen as text: the top page, the open popups, a pending alert and the phone's requests; one line for each
-// visible element (type, #x:Name, text or value) and each one that takes a tap. Also finds an element by name, visible text or printed line for a command.
+// visible element (type, #x:Name, text or value) and each one that takes a tap. Also finds an element by name,
+// visible text or printed line for a command.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -107,6 +107,11 @@ namespace TORTATEC.CustomerApp.Tests
                 string bill = Operator(phone, c, "complete", "[page] PaymentForHourPage");
                 Assert.Matches("Label \"Total time\"\\s+Label \"00:00:\\d\\d\"", bill);
                 Assert.Contains("\"" + OrderOf(c).Total.ToString("N0", CultureInfo.InvariantCulture) + " VNĐ\"", bill);
+                // Each usage row (order, From, start, To, end; then duration and price) lies on one line.
+                var rows = phone.OnUi(() => ((Xamarin.Forms.StackLayout)((Xamarin.Forms.Page)phone.App.MainPage.Navigation.NavigationStack.Last()).FindByName("billingDetail")).Children
+                    .SelectMany(item => ((Xamarin.Forms.StackLayout)item).Children.Select(row => ((Xamarin.Forms.StackLayout)row).Orientation)).ToList());
+                Assert.NotEmpty(rows);
+                Assert.All(rows, orientation => Assert.Equal(Xamarin.Forms.StackOrientation.Horizontal, orientation));
                 phone.Do("tap OK");
                 Assert.Contains("[page] PaymentForHourPage", phone.Do("back"));
                 string home = Operator(phone, c, "paid", "Payment confirmed");

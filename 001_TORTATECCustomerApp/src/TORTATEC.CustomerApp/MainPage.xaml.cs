@@ -200,7 +200,7 @@ namespace TORTATEC.CustomerApp
                 {
                     await PopupNavigation.Instance.PopAsync(true);
                     GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification,AppResource.PleaseLogInToContinue);
-
+                    return;
                 }
                 else
                 {
@@ -329,10 +329,15 @@ namespace TORTATEC.CustomerApp
                                     break;
                             }
                         }
+                        else
+                        {
+                            GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Error, AppResource.ThereWasAnErrorTryingToConnectToTheServer);
+                        }
 
                     }
                     catch
                     {
+                        GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Error, AppResource.ThereWasAnErrorTryingToConnectToTheServer);
                     }
 
                 });

@@ -107,8 +107,9 @@ namespace TORTATEC.CustomerApp.Services
                         }
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    Crashes.TrackError(ex);
                 }
             };
         }

@@ -76,7 +76,7 @@ namespace TORTATEC.CustomerApp
 
         protected override void OnStart()
         {
-            AppCenter.Start("android={your-android-app-secret};ios={your-ios-app-secret};" + typeof(Analytics).ToString(), typeof(Crashes));
+            AppCenter.Start("android={your-android-app-secret};ios={your-ios-app-secret};", typeof(Analytics), typeof(Crashes));
         }
 
         protected override void OnSleep()
@@ -169,7 +169,7 @@ namespace TORTATEC.CustomerApp
             {
                 MainPage = new NavigationPage(new View.MainHome.Home.OfflinePage());
             }
-            else if (connectionState.NetworkAccess == NetworkAccess.Internet && MainPage.Navigation.NavigationStack.First().GetType() == typeof(View.MainHome.Home.OfflinePage))
+            else if (connectionState.NetworkAccess == NetworkAccess.Internet && MainPage.Navigation.NavigationStack.FirstOrDefault()?.GetType() == typeof(View.MainHome.Home.OfflinePage))
             {
                 if (GlobalParameter.Instance.IsLogin)
                 {

@@ -79,7 +79,7 @@ namespace TORTATEC.CustomerApp.View.MainHome
         {
             if (isHaveOrder)
             {
-                DirectToCurrentService();
+                await DirectToCurrentService();
             }
             else
             {
@@ -110,6 +110,7 @@ namespace TORTATEC.CustomerApp.View.MainHome
                         {
                             await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
                             GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.PleaseLogInToContinue);
+                            return;
                         }
                         else if (stationResult.Error == 0)
                         {
@@ -145,7 +146,11 @@ namespace TORTATEC.CustomerApp.View.MainHome
                 var busRoutesPage = new BusRoutesPage(station);
                 await Application.Current.MainPage.Navigation.PushAsync(busRoutesPage);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Error, AppResource.ErrorLoadingData);
+            }
 
             if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0)
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
@@ -296,7 +301,7 @@ namespace TORTATEC.CustomerApp.View.MainHome
             DirectToCurrentService();
         }
 
-        private async void DirectToCurrentService()
+        private async System.Threading.Tasks.Task DirectToCurrentService()
         {
             try
             {

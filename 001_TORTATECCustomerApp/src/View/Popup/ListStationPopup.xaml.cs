@@ -1,4 +1,5 @@
 using TORTATEC.CustomerApp.Model.API;
+using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Utilities;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
@@ -40,9 +41,14 @@ namespace TORTATEC.CustomerApp.View.Popup
                         listStation.ItemsSource = StopList;
                     }
                 }
+                else
+                {
+                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Error, AppResource.ErrorLoadingData);
+                }
             }
             catch
             {
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Error, AppResource.ErrorLoadingData);
             }
            
         }

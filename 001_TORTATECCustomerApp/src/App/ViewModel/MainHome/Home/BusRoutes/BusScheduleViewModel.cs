@@ -33,8 +33,9 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusRoutes
         {
             try
             {
-                var result = await GlobalParameter.Instance.RestServices.GetRoutesByDate(RouteDate);
-                if (result.Error == 0)
+                var routeDate = RouteDate;
+                var result = await GlobalParameter.Instance.RestServices.GetRoutesByDate(routeDate);
+                if (result.Error == 0 && routeDate == RouteDate)
                 {
                     if (result.DataSample is RouteTripApiModel routes)
                     {

@@ -18,7 +18,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
                 StackLayout3.Margin = new Thickness(0, 15);
 
                 var StackLayout = new StackLayout();
-                StackLayout.Orientation = StackOrientation.Vertical;
+                StackLayout.Orientation = StackOrientation.Horizontal;
 
                 var Label = CreateLabel("lightLabel");
                 Label.SetBinding(Label.TextProperty, new Binding("DisplayOrder"));
@@ -47,7 +47,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
                 StackLayout3.Children.Add(StackLayout);
 
                 var StackLayout2 = new StackLayout();
-                StackLayout2.Orientation = StackOrientation.Vertical;
+                StackLayout2.Orientation = StackOrientation.Horizontal;
 
                 var Label6 = new Label();
                 Label6.SetDynamicResource(VisualElement.StyleProperty, "regularLabel");

@@ -157,8 +157,13 @@ namespace TORTATEC.CustomerApp.View.MainHome
             }
             catch
             {
+                // A cleared selection comes back here with no order; an order that failed closes its loading and says so.
+                closeLoading = viewModel.SelectOrder != null;
+                if (closeLoading)
+                {
+                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Error, AppResource.ThereWasAnErrorTryingToConnectToTheServer);
+                }
                 viewModel.SelectOrder = null;
-                closeLoading = false;
             }
 
             if (closeLoading && PopupNavigation.Instance.PopupStack.Count != 0)

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Server;
 using Stubs.Device;
@@ -165,10 +167,49 @@ namespace TORTATEC.CustomerApp.Tests
                 phone.Do("tap Next");
                 Assert.Contains("The location you chose is outside the operating area", PickOnMap(phone, "pinmap.png #2", Sala));
                 phone.Do("tap OK");
+                phone.Do("gps off");
+                Assert.Contains("Location is turned off on this device", phone.Do("tap Use my location"));
+                phone.Do("tap OK");
                 phone.Do("maptap " + Landmark81);
                 string form = phone.Do("tap Pick on the map");
                 Assert.Contains("RentBusForStation", form);
                 Assert.Contains("Label \"Landmark 81, 720A Điện Biên Phủ", form);
+            }
+        }
+
+        // A phone whose culture writes decimals with a comma: the map page still hands the map points with a dot.
+        [Fact]
+        public void MapPageMarksItsPlaceWithPointDecimalsOnACommaCulture()
+        {
+            using (var phone = RentBusPage(out _))
+            {
+                phone.OnUi(() => CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("vi-VN"));
+                phone.Do("tap Next");
+                Assert.Contains("MapPage", phone.Do("tap pinmap.png"));
+                var webView = phone.OnUi(() => (Xamarin.Forms.WebView)((Xamarin.Forms.Page)phone.App.MainPage.Navigation.NavigationStack.Last()).FindByName("webView"));
+                Assert.Contains("newMarker(\"10.7725\",\"106.698\", \"marker\")", phone.OnUi(() => string.Join(";", webView.EvaluatedScripts)));
+            }
+        }
+
+        // A server with no operating area yet: the map page opened at a position says so and closes its loading popup.
+        [Fact]
+        public void MapPageWithNoAreaSaysSoAndClosesItsLoading()
+        {
+            var regions = Program.S.Data.Regions;
+            Program.S.Data.Regions = new List<SeedRegion>();
+            try
+            {
+                using (var phone = RentBusPage(out _))
+                {
+                    phone.Do("tap Next");
+                    string map = phone.Do("tap pinmap.png");
+                    Assert.Contains("outside the operating area", map);
+                    Assert.DoesNotContain("LoadingPopup", map);
+                }
+            }
+            finally
+            {
+                Program.S.Data.Regions = regions;
             }
         }
     }

@@ -155,7 +155,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                     
                     if (mapPosition != null && (mapPosition.Lat != 0 || mapPosition.Lng != 0))
                     {
-                        var isInPolygon = true;
+                        var isInPolygon = false;
 
                         // Check in polygon
                         var isDistanceCoordinates = true;
@@ -176,8 +176,8 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                                 ApiVietMapAutoCompleteClass Place = await GlobalParameter.Instance.RestServices.VietMapReverse(mapPosition.Lat.ToString(),mapPosition.Lng.ToString());
                                 
                                 await webView.EvaluateJavaScriptAsync("delMarker()");
-                                await webView.EvaluateJavaScriptAsync("newMarker(\"" + Place.lat.ToString() + "\",\"" + Place.lng.ToString() + "\", \"marker\")");
-                                await webView.EvaluateJavaScriptAsync("centerMap(\"" + Place.lat.ToString() + "\",\"" + Place.lng.ToString() + "\")");
+                                await webView.EvaluateJavaScriptAsync("newMarker(\"" + Place.lat.ToString().Replace(',', '.') + "\",\"" + Place.lng.ToString().Replace(',', '.') + "\", \"marker\")");
+                                await webView.EvaluateJavaScriptAsync("centerMap(\"" + Place.lat.ToString().Replace(',', '.') + "\",\"" + Place.lng.ToString().Replace(',', '.') + "\")");
                                 await webView.EvaluateJavaScriptAsync("show()");
 
                                 labelAddress.Text = Place.display;
@@ -352,6 +352,15 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                     }
                     
                 }
+                else
+                {
+                    // Remove loading screen
+                    await PopupNavigation.Instance.PopAsync(true);
+
+                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, operationResult.Message);
+
+                    return;
+                }
             }
             catch (System.Exception ex)
             {
@@ -362,6 +371,10 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                 }
 
                 Crashes.TrackError(ex);
+
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.AnErrorOccurredWhileRetrievingYourLocation);
+
+                return;
             }
 
             // Check position is in Raadius
@@ -454,8 +467,8 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                             mapPosition = new LatLngModel(vietMapModel.lat, vietMapModel.lng);
 
                             await webView.EvaluateJavaScriptAsync("delMarker()");
-                            await webView.EvaluateJavaScriptAsync("newMarker(\"" + vietMapModel.lat.ToString() + "\",\"" + vietMapModel.lng.ToString() + "\", \"marker\")");
-                            await webView.EvaluateJavaScriptAsync("centerMap(\"" + vietMapModel.lat.ToString() + "\",\"" + vietMapModel.lng.ToString() + "\")");
+                            await webView.EvaluateJavaScriptAsync("newMarker(\"" + vietMapModel.lat.ToString().Replace(',', '.') + "\",\"" + vietMapModel.lng.ToString().Replace(',', '.') + "\", \"marker\")");
+                            await webView.EvaluateJavaScriptAsync("centerMap(\"" + vietMapModel.lat.ToString().Replace(',', '.') + "\",\"" + vietMapModel.lng.ToString().Replace(',', '.') + "\")");
                             await webView.EvaluateJavaScriptAsync("show()");
 
                             labelAddress.Text = mapPlaces;

@@ -158,12 +158,12 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                         var isInPolygon = false;
 
                         // Check in polygon
-                        var isDistanceCoordinates = true;
+                        var isDistanceCoordinates = false;
 
                         for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
                         {
                             OperationResult opResult = IsPointInPolygon(mapPosition.Lat, mapPosition.Lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data);
-                            if (!DistanceCoordinates(new LatLngModel(mapPosition.Lat,mapPosition.Lng), GlobalParameter.Instance.ListMultiplePolygon[i].Data))
+                            if (!isDistanceCoordinates && !DistanceCoordinates(new LatLngModel(mapPosition.Lat,mapPosition.Lng), GlobalParameter.Instance.ListMultiplePolygon[i].Data))
                             {
                                 isDistanceCoordinates = false;
                             }
@@ -173,7 +173,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                             }
                             if (opResult.Error == 0)
                             {
-                                ApiVietMapAutoCompleteClass Place = await GlobalParameter.Instance.RestServices.VietMapReverse(mapPosition.Lat.ToString(),mapPosition.Lng.ToString());
+                                ApiVietMapAutoCompleteClass Place = await GlobalParameter.Instance.RestServices.VietMapReverse(mapPosition.Lat.ToString(),mapPosition.Lng.ToString()) ?? new ApiVietMapAutoCompleteClass() { lat = mapPosition.Lat, lng = mapPosition.Lng, display = mapPlaces };
                                 
                                 await webView.EvaluateJavaScriptAsync("delMarker()");
                                 await webView.EvaluateJavaScriptAsync("newMarker(\"" + Place.lat.ToString().Replace(',', '.') + "\",\"" + Place.lng.ToString().Replace(',', '.') + "\", \"marker\")");
@@ -456,7 +456,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
 
                 if (vietMapModel != null)
                 {
-                    bool isInPolygon = true;
+                    bool isInPolygon = false;
                     //Check Position in multiple polygon area
                     for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
                     {
@@ -522,9 +522,9 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             double cx = 0, cy = 0, all_area = 0;
             for (int i = 1; i < list.Count - 1; i++)
             {
-                double _xag = XAG(list[1], list[i], list[i + 1]);
-                double _yag = YAG(list[1], list[i], list[i + 1]);
-                double sA = SA(list[1], list[i], list[i + 1]);
+                double _xag = XAG(list[0], list[i], list[i + 1]);
+                double _yag = YAG(list[0], list[i], list[i + 1]);
+                double sA = SA(list[0], list[i], list[i + 1]);
 
                 cx = cx + _xag * sA;
                 cy = cy + _yag * sA;

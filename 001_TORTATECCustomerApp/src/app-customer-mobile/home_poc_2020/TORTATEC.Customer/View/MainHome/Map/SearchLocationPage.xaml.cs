@@ -41,7 +41,8 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             // just run once
             inputTimer.AutoReset = false;
 
-            inputTimer.Elapsed += InputTimer_Elapsed;
+            // Elapsed comes on a worker thread: the search reads the entry and fills the list on the UI thread
+            inputTimer.Elapsed += (s, e) => Device.BeginInvokeOnMainThread(() => InputTimer_Elapsed(s, e));
         }
 
         private async void Check_Address()
@@ -76,6 +77,11 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             if (!string.IsNullOrEmpty(searchEntry.Text))
             {
                 var places = await GlobalParameter.Instance.RestServices.VietMapAutoCompletePlaces(searchEntry.Text);
+                // A newer text has its own search: this one leaves the list to it
+                if (searchEntry.Text != e.NewTextValue)
+                {
+                    return;
+                }
                 if (places != null && places.Count > 0)
                 {
                     result.Clear();
@@ -90,6 +96,10 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                     foreach (var place in places)
                     {
                         var vietMapModel = await GlobalParameter.Instance.RestServices.VietMapGeocodePlace(place.address);
+                        if (searchEntry.Text != e.NewTextValue)
+                        {
+                            return;
+                        }
 
                         for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
                         {
@@ -109,9 +119,15 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
 
         private async void InputTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            string text = searchEntry.Text;
             if (!string.IsNullOrEmpty(searchEntry.Text))
             {
                 var places = await GlobalParameter.Instance.RestServices.VietMapAutoCompletePlaces(searchEntry.Text);
+                // A newer text has its own search: this one leaves the list to it
+                if (searchEntry.Text != text)
+                {
+                    return;
+                }
                 if (places != null && places.Count > 0)
                 {
                     result.Clear();
@@ -126,6 +142,10 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                     foreach (var place in places)
                     {
                         var vietMapModel = await GlobalParameter.Instance.RestServices.VietMapGeocodePlace(place.address);
+                        if (searchEntry.Text != text)
+                        {
+                            return;
+                        }
 
                         for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
                         {

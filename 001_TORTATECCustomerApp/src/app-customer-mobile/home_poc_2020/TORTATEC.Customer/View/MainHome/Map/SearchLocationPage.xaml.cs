@@ -51,7 +51,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
 
             for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
             {
-                if (IsPointInPolygon(test.lat, test.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error != 6)
+                if (IsPointInPolygon(test.lat, test.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
                 {
                     result = new ObservableCollection<string>()
                     {
@@ -103,9 +103,10 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
 
                         for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
                         {
-                            if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error != 6)
+                            if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
                             {
                                 result.Add(place.display);
+                                break;
                             }
                         }
                     }
@@ -149,9 +150,10 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
 
                         for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
                         {
-                            if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error != 6)
+                            if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
                             {
                                 result.Add(place.display);
+                                break;
                             }
                         }
                     }
@@ -256,8 +258,11 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                 }
                 MessagingCenter.Instance.Send(sfListView.SelectedItem.ToString(), "SearchAddress");
             }
-            catch
+            catch (Exception ex)
             {
+                Crashes.TrackError(ex);
+
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.UnknownError);
             }
         }
 
@@ -289,6 +294,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                             if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
                             {
                                 result.Add(place.display);
+                                break;
                             }
                         }
                     }

@@ -155,15 +155,15 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                     
                     if (mapPosition != null && (mapPosition.Lat != 0 || mapPosition.Lng != 0))
                     {
-                        var isInPolygon = true;
+                        var isInPolygon = false;
 
                         // Check in polygon
-                        var isDistanceCoordinates = true;
+                        var isDistanceCoordinates = false;
 
                         for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
                         {
                             OperationResult opResult = IsPointInPolygon(mapPosition.Lat, mapPosition.Lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data);
-                            if (!DistanceCoordinates(new LatLngModel(mapPosition.Lat,mapPosition.Lng), GlobalParameter.Instance.ListMultiplePolygon[i].Data))
+                            if (!isDistanceCoordinates && !DistanceCoordinates(new LatLngModel(mapPosition.Lat,mapPosition.Lng), GlobalParameter.Instance.ListMultiplePolygon[i].Data))
                             {
                                 isDistanceCoordinates = false;
                             }
@@ -173,11 +173,11 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                             }
                             if (opResult.Error == 0)
                             {
-                                ApiVietMapAutoCompleteClass Place = await GlobalParameter.Instance.RestServices.VietMapReverse(mapPosition.Lat.ToString(),mapPosition.Lng.ToString());
+                                ApiVietMapAutoCompleteClass Place = await GlobalParameter.Instance.RestServices.VietMapReverse(mapPosition.Lat.ToString(),mapPosition.Lng.ToString()) ?? new ApiVietMapAutoCompleteClass() { lat = mapPosition.Lat, lng = mapPosition.Lng, display = mapPlaces };
                                 
                                 await webView.EvaluateJavaScriptAsync("delMarker()");
-                                await webView.EvaluateJavaScriptAsync("newMarker(\"" + Place.lat.ToString() + "\",\"" + Place.lng.ToString() + "\", \"marker\")");
-                                await webView.EvaluateJavaScriptAsync("centerMap(\"" + Place.lat.ToString() + "\",\"" + Place.lng.ToString() + "\")");
+                                await webView.EvaluateJavaScriptAsync("newMarker(\"" + Place.lat.ToString().Replace(',', '.') + "\",\"" + Place.lng.ToString().Replace(',', '.') + "\", \"marker\")");
+                                await webView.EvaluateJavaScriptAsync("centerMap(\"" + Place.lat.ToString().Replace(',', '.') + "\",\"" + Place.lng.ToString().Replace(',', '.') + "\")");
                                 await webView.EvaluateJavaScriptAsync("show()");
 
                                 labelAddress.Text = Place.display;
@@ -352,6 +352,15 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                     }
                     
                 }
+                else
+                {
+                    // Remove loading screen
+                    await PopupNavigation.Instance.PopAsync(true);
+
+                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, operationResult.Message);
+
+                    return;
+                }
             }
             catch (System.Exception ex)
             {
@@ -362,6 +371,10 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                 }
 
                 Crashes.TrackError(ex);
+
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.AnErrorOccurredWhileRetrievingYourLocation);
+
+                return;
             }
 
             // Check position is in Raadius
@@ -443,7 +456,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
 
                 if (vietMapModel != null)
                 {
-                    bool isInPolygon = true;
+                    bool isInPolygon = false;
                     //Check Position in multiple polygon area
                     for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
                     {
@@ -454,8 +467,8 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                             mapPosition = new LatLngModel(vietMapModel.lat, vietMapModel.lng);
 
                             await webView.EvaluateJavaScriptAsync("delMarker()");
-                            await webView.EvaluateJavaScriptAsync("newMarker(\"" + vietMapModel.lat.ToString() + "\",\"" + vietMapModel.lng.ToString() + "\", \"marker\")");
-                            await webView.EvaluateJavaScriptAsync("centerMap(\"" + vietMapModel.lat.ToString() + "\",\"" + vietMapModel.lng.ToString() + "\")");
+                            await webView.EvaluateJavaScriptAsync("newMarker(\"" + vietMapModel.lat.ToString().Replace(',', '.') + "\",\"" + vietMapModel.lng.ToString().Replace(',', '.') + "\", \"marker\")");
+                            await webView.EvaluateJavaScriptAsync("centerMap(\"" + vietMapModel.lat.ToString().Replace(',', '.') + "\",\"" + vietMapModel.lng.ToString().Replace(',', '.') + "\")");
                             await webView.EvaluateJavaScriptAsync("show()");
 
                             labelAddress.Text = mapPlaces;
@@ -509,9 +522,9 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             double cx = 0, cy = 0, all_area = 0;
             for (int i = 1; i < list.Count - 1; i++)
             {
-                double _xag = XAG(list[1], list[i], list[i + 1]);
-                double _yag = YAG(list[1], list[i], list[i + 1]);
-                double sA = SA(list[1], list[i], list[i + 1]);
+                double _xag = XAG(list[0], list[i], list[i + 1]);
+                double _yag = YAG(list[0], list[i], list[i + 1]);
+                double sA = SA(list[0], list[i], list[i + 1]);
 
                 cx = cx + _xag * sA;
                 cy = cy + _yag * sA;

@@ -41,7 +41,8 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             // just run once
             inputTimer.AutoReset = false;
 
-            inputTimer.Elapsed += InputTimer_Elapsed;
+            // Elapsed comes on a worker thread: the search reads the entry and fills the list on the UI thread
+            inputTimer.Elapsed += (s, e) => Device.BeginInvokeOnMainThread(() => InputTimer_Elapsed(s, e));
         }
 
         private async void Check_Address()
@@ -50,7 +51,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
 
             for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
             {
-                if (IsPointInPolygon(test.lat, test.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error != 6)
+                if (IsPointInPolygon(test.lat, test.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
                 {
                     result = new ObservableCollection<string>()
                     {
@@ -76,6 +77,11 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             if (!string.IsNullOrEmpty(searchEntry.Text))
             {
                 var places = await GlobalParameter.Instance.RestServices.VietMapAutoCompletePlaces(searchEntry.Text);
+                // A newer text has its own search: this one leaves the list to it
+                if (searchEntry.Text != e.NewTextValue)
+                {
+                    return;
+                }
                 if (places != null && places.Count > 0)
                 {
                     result.Clear();
@@ -90,12 +96,17 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                     foreach (var place in places)
                     {
                         var vietMapModel = await GlobalParameter.Instance.RestServices.VietMapGeocodePlace(place.address);
+                        if (searchEntry.Text != e.NewTextValue)
+                        {
+                            return;
+                        }
 
                         for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
                         {
-                            if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error != 6)
+                            if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
                             {
                                 result.Add(place.display);
+                                break;
                             }
                         }
                     }
@@ -109,9 +120,15 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
 
         private async void InputTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            string text = searchEntry.Text;
             if (!string.IsNullOrEmpty(searchEntry.Text))
             {
                 var places = await GlobalParameter.Instance.RestServices.VietMapAutoCompletePlaces(searchEntry.Text);
+                // A newer text has its own search: this one leaves the list to it
+                if (searchEntry.Text != text)
+                {
+                    return;
+                }
                 if (places != null && places.Count > 0)
                 {
                     result.Clear();
@@ -126,12 +143,17 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                     foreach (var place in places)
                     {
                         var vietMapModel = await GlobalParameter.Instance.RestServices.VietMapGeocodePlace(place.address);
+                        if (searchEntry.Text != text)
+                        {
+                            return;
+                        }
 
                         for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
                         {
-                            if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error != 6)
+                            if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
                             {
                                 result.Add(place.display);
+                                break;
                             }
                         }
                     }
@@ -236,8 +258,11 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                 }
                 MessagingCenter.Instance.Send(sfListView.SelectedItem.ToString(), "SearchAddress");
             }
-            catch
+            catch (Exception ex)
             {
+                Crashes.TrackError(ex);
+
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.UnknownError);
             }
         }
 
@@ -269,6 +294,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                             if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
                             {
                                 result.Add(place.display);
+                                break;
                             }
                         }
                     }

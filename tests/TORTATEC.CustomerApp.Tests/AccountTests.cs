@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using Newtonsoft.Json.Linq;
 using Server;
 using Stubs.Device;
@@ -70,6 +72,22 @@ namespace TORTATEC.CustomerApp.Tests
         string Otp(string number)
         {
             return (string)JObject.Parse(server.Operator("otp?phone=" + number, false))["Data"]["Code"];
+        }
+
+        // A phone whose server refuses every connection (a closed loopback port), with this data folder or an empty one.
+        Handset Unreachable(string data = null)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Handset phone = Handset.Start("http://127.0.0.1:" + port + "/", data ?? ServerFixture.NewDataDir());
+            Environment.SetEnvironmentVariable("TORTATEC_SERVER_URL", server.Url);
+            if (phone.Screen().Contains("[popup]"))
+            {
+                phone.Do("tap OK");
+            }
+            return phone;
         }
 
         static void FillRegister(Handset phone, string number, string email, string confirm)
@@ -160,6 +178,38 @@ namespace TORTATEC.CustomerApp.Tests
                 phone.Do("tap OK");
                 phone.Do("type Password 654321");
                 Assert.Contains(c.FullName, phone.Do("tap Log in"));
+            }
+        }
+
+        // Jobs 10 and 11 while the server refuses the connection: the failure shows, not a code sent or a password set.
+        [Fact]
+        public void RegisterAndForgotPasswordShowTheFailureWhenTheServerIsUnreachable()
+        {
+            using (var phone = Unreachable())
+            {
+                if (phone.Do("tap English").Contains("[popup]"))
+                {
+                    phone.Do("tap OK");
+                }
+                phone.Do("tap Log in");
+                phone.Do("tap Register");
+                FillRegister(phone, NewPhone(), "binh@example.com", "123456");
+                string screen = phone.Do("tap Register");
+                Assert.Contains("#registerForm", screen);
+                Assert.DoesNotContain("#otpForm", screen);
+                phone.Do("tap OK");
+                phone.Do("tap back.png");
+                phone.Do("tap Log in");
+                phone.Do("tap Forgot password");
+                phone.Do("type \"Phone number\" 0901234567");
+                Assert.DoesNotContain("A message to reset your password has been sent", phone.Do("tap Send OTP"));
+                phone.Do("tap OK");
+                phone.Do("type \"OTP code\" 123456");
+                phone.Do("type \"Confirm new password\" 654321");
+                phone.Do("type \"New password\" 654321");
+                screen = phone.Do("tap Confirm");
+                Assert.Contains("[popup] SingleNotificationPopup", screen);
+                Assert.DoesNotContain("Password changed successfully", screen);
             }
         }
 
@@ -276,6 +326,30 @@ namespace TORTATEC.CustomerApp.Tests
                 Assert.Contains("Your account has been closed!", phone.Do("tap Confirm"));
             }
             Assert.Null(Program.S.Find(c.Phone));
+        }
+
+        // Jobs 14 and 15 while the server refuses the connection: neither reads as done.
+        [Fact]
+        public void ChangePasswordAndCloseAccountShowTheFailureWhenTheServerIsUnreachable()
+        {
+            using (var phone = Unreachable(server.SavedLogin(server.NewCustomer())))
+            {
+                phone.Do("tap Account");
+                phone.Do("tap Change password");
+                phone.Do("type \"Enter old password\" 123456");
+                phone.Do("type \"Enter new password\" abcdef");
+                phone.Do("type \"Retype new password\" abcdef");
+                string screen = phone.Do("tap Confirm");
+                Assert.Contains("ChangePasswordPage", screen);
+                Assert.DoesNotContain("Password changed successfully", screen);
+                phone.Do("tap OK");
+                phone.Do("tap back.png");
+                phone.Do("tap Close account");
+                phone.Do("type \"Enter your password\" 123456");
+                screen = phone.Do("tap Confirm");
+                Assert.Contains("DeleteAccountPage", screen);
+                Assert.Contains("Update failed", screen);
+            }
         }
     }
 }

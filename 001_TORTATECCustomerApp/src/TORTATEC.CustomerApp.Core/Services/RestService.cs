@@ -59,6 +59,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -89,6 +91,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -119,6 +123,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -149,6 +155,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -179,6 +187,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -209,6 +219,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -239,6 +251,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -272,6 +286,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }

@@ -1114,7 +1114,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
-
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -1145,7 +1146,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
-
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -1269,7 +1271,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
-
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -1314,7 +1317,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
-
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }

@@ -1052,7 +1052,7 @@ namespace TORTATEC.CustomerApp.Services
             GoogleGeocodeClass geocode = new GoogleGeocodeClass();
             try
             {
-                var uri = new Uri(string.Format(GlobalParameter.Instance.ApiRoute.GeocodeFromAddressApi, address, GlobalParameter.Instance.ApiRoute.GoogleApiKey));
+                var uri = new Uri(string.Format(GlobalParameter.Instance.ApiRoute.GeocodeFromAddressApi, Uri.EscapeDataString(address), GlobalParameter.Instance.ApiRoute.GoogleApiKey));
                 HttpResponseMessage response = null;
                 response = await _client.GetAsync(uri);
                 if (response.IsSuccessStatusCode)
@@ -1073,7 +1073,7 @@ namespace TORTATEC.CustomerApp.Services
             GooglePlacesAutocompleteClass places = new GooglePlacesAutocompleteClass();
             try
             {
-                var uri = new Uri(string.Format(GlobalParameter.Instance.ApiRoute.AutocompletePlacesApi, input, GlobalParameter.Instance.ApiRoute.GoogleApiKey));
+                var uri = new Uri(string.Format(GlobalParameter.Instance.ApiRoute.AutocompletePlacesApi, Uri.EscapeDataString(input), GlobalParameter.Instance.ApiRoute.GoogleApiKey));
                 HttpResponseMessage response = null;
                 response = await _client.GetAsync(uri);
                 if (response.IsSuccessStatusCode)
@@ -1157,7 +1157,7 @@ namespace TORTATEC.CustomerApp.Services
             List<ApiVietMapAutoCompleteClass> places = new List<ApiVietMapAutoCompleteClass>();
             try
             {
-                var uri = new Uri(string.Format(GlobalParameter.Instance.ApiRoute.VietMapAutoCompleteApi, GlobalParameter.Instance.ApiRoute.VietMapApiKey, input));
+                var uri = new Uri(string.Format(GlobalParameter.Instance.ApiRoute.VietMapAutoCompleteApi, GlobalParameter.Instance.ApiRoute.VietMapApiKey, Uri.EscapeDataString(input)));
                 HttpResponseMessage response = null;
                 response = await _client.GetAsync(uri);
                 if (response.IsSuccessStatusCode)
@@ -1180,7 +1180,7 @@ namespace TORTATEC.CustomerApp.Services
             ApiVietMapAutoCompleteClass place = new ApiVietMapAutoCompleteClass();
             try
             {
-                var uri = new Uri(string.Format(GlobalParameter.Instance.ApiRoute.VietMapGeocodeApi, GlobalParameter.Instance.ApiRoute.VietMapApiKey, text));
+                var uri = new Uri(string.Format(GlobalParameter.Instance.ApiRoute.VietMapGeocodeApi, GlobalParameter.Instance.ApiRoute.VietMapApiKey, Uri.EscapeDataString(text)));
                 HttpResponseMessage response = null;
                 response = await _client.GetAsync(uri);
                 if (response.IsSuccessStatusCode)

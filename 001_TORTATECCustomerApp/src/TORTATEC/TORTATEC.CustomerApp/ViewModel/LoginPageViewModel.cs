@@ -140,6 +140,10 @@ namespace TORTATEC.CustomerApp.ViewModel
                     }
                     if (phoneNumber.Length == 10)
                     {
+                        if (phoneNumber.ElementAt(1) == '0' || phoneNumber.ElementAt(1) == '1' || phoneNumber.ElementAt(1) == '2' || phoneNumber.ElementAt(1) == '4')
+                        {
+                            return false;
+                        }
                         return true;
                     }
                     else
@@ -284,6 +288,11 @@ namespace TORTATEC.CustomerApp.ViewModel
                             FullName = GlobalParameter.Instance.UserProfile.FullName,
                         };
                         GlobalParameter.Instance.DbService.InsertUserTable(dataTest);
+                    }
+                    else
+                    {
+                        result.Error = -1;
+                        result.Message = AppResource.UnknownError;
                     }
                 }
                 else

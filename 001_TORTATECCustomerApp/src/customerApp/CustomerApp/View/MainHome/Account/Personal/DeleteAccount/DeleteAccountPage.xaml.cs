@@ -44,6 +44,11 @@ namespace TORTATEC.CustomerApp.View.MainHome.Account.Personal.DeleteAccount
                             await Application.Current.MainPage.Navigation.PopToRootAsync();
                             App.RootPage.ChangeTabView(0);
                         }
+                        else
+                        {
+                            await PopupNavigation.Instance.PopAsync(true);
+                            GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.AccountClosureFailed);
+                        }
                     }
                     else
                     {

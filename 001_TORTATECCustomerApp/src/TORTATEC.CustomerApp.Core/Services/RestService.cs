@@ -59,6 +59,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -89,6 +91,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -119,6 +123,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -149,6 +155,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -179,6 +187,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -209,6 +219,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -239,6 +251,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -272,6 +286,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -1036,7 +1052,7 @@ namespace TORTATEC.CustomerApp.Services
             GoogleGeocodeClass geocode = new GoogleGeocodeClass();
             try
             {
-                var uri = new Uri(string.Format(GlobalParameter.Instance.ApiRoute.GeocodeFromAddressApi, address, GlobalParameter.Instance.ApiRoute.GoogleApiKey));
+                var uri = new Uri(string.Format(GlobalParameter.Instance.ApiRoute.GeocodeFromAddressApi, Uri.EscapeDataString(address), GlobalParameter.Instance.ApiRoute.GoogleApiKey));
                 HttpResponseMessage response = null;
                 response = await _client.GetAsync(uri);
                 if (response.IsSuccessStatusCode)
@@ -1057,7 +1073,7 @@ namespace TORTATEC.CustomerApp.Services
             GooglePlacesAutocompleteClass places = new GooglePlacesAutocompleteClass();
             try
             {
-                var uri = new Uri(string.Format(GlobalParameter.Instance.ApiRoute.AutocompletePlacesApi, input, GlobalParameter.Instance.ApiRoute.GoogleApiKey));
+                var uri = new Uri(string.Format(GlobalParameter.Instance.ApiRoute.AutocompletePlacesApi, Uri.EscapeDataString(input), GlobalParameter.Instance.ApiRoute.GoogleApiKey));
                 HttpResponseMessage response = null;
                 response = await _client.GetAsync(uri);
                 if (response.IsSuccessStatusCode)
@@ -1098,7 +1114,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
-
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -1129,7 +1146,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
-
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -1139,7 +1157,7 @@ namespace TORTATEC.CustomerApp.Services
             List<ApiVietMapAutoCompleteClass> places = new List<ApiVietMapAutoCompleteClass>();
             try
             {
-                var uri = new Uri(string.Format(GlobalParameter.Instance.ApiRoute.VietMapAutoCompleteApi, GlobalParameter.Instance.ApiRoute.VietMapApiKey, input));
+                var uri = new Uri(string.Format(GlobalParameter.Instance.ApiRoute.VietMapAutoCompleteApi, GlobalParameter.Instance.ApiRoute.VietMapApiKey, Uri.EscapeDataString(input)));
                 HttpResponseMessage response = null;
                 response = await _client.GetAsync(uri);
                 if (response.IsSuccessStatusCode)
@@ -1162,7 +1180,7 @@ namespace TORTATEC.CustomerApp.Services
             ApiVietMapAutoCompleteClass place = new ApiVietMapAutoCompleteClass();
             try
             {
-                var uri = new Uri(string.Format(GlobalParameter.Instance.ApiRoute.VietMapGeocodeApi, GlobalParameter.Instance.ApiRoute.VietMapApiKey, text));
+                var uri = new Uri(string.Format(GlobalParameter.Instance.ApiRoute.VietMapGeocodeApi, GlobalParameter.Instance.ApiRoute.VietMapApiKey, Uri.EscapeDataString(text)));
                 HttpResponseMessage response = null;
                 response = await _client.GetAsync(uri);
                 if (response.IsSuccessStatusCode)
@@ -1253,7 +1271,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
-
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }
@@ -1298,7 +1317,8 @@ namespace TORTATEC.CustomerApp.Services
             }
             catch (Exception ex)
             {
-
+                operationResult.Error = ErrorCode.ConnectionError;
+                operationResult.Message = ex.Message;
             }
             return operationResult;
         }

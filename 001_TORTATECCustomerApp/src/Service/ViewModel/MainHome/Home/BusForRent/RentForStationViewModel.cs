@@ -232,7 +232,7 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent
 
         private bool IsInRange(TimeSpan time, TimeSpan start, TimeSpan end)
         {
-            if (start <= end)
+            if (start < end)
             {
                 if (time >= start && time < end)
 
@@ -260,7 +260,7 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent
             {
                 double smallest = double.MaxValue;
 
-                if (currentPolicy != null)
+                if (currentPolicy != null && ListPickupPositionRegionOid != null && realList.Count > 0)
                 {
                     for (int i = 0; i < ListPickupPositionRegionOid.Count; i++)
                     {

@@ -552,7 +552,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                         phoneNumber = phoneNumber.Insert(0, "0");
                     }
 
-                    if (phoneNumber.Length == 10)
+                    if (phoneNumber.Length == 10 && phoneNumber.ElementAt(1) != '0' && phoneNumber.ElementAt(1) != '1' && phoneNumber.ElementAt(1) != '2' && phoneNumber.ElementAt(1) != '4')
                     {
                         return true;
                     }

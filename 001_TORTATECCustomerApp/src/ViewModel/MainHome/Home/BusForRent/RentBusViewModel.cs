@@ -82,7 +82,7 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent
                 {
                     this.ListPolicyByMultipleRegions = GlobalParameter.Instance.ListPolicyByMultipleRegions;
                     this.ListRegions = new ObservableRangeCollection<PolygonAreaModel>(GlobalParameter.Instance.ListMultiplePolygon);
-                    if (this.ListRegions != null)
+                    if (this.ListRegions != null && this.ListRegions.Count > 0)
                     {
                         this.SelectedFilterFrom = this.ListRegions[0];
                     }

@@ -116,7 +116,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             {
             }
 
-            viewModel.ListPolicyByStation = GlobalParameter.Instance.ListPolicyByStation;
+            viewModel.ListPolicyByMultipleRegions = GlobalParameter.Instance.ListPolicyByMultipleRegions;
 
             viewModel.ListRegions = new Xamarin.CommunityToolkit.ObjectModel.ObservableRangeCollection<PolygonAreaModel>(GlobalParameter.Instance.ListMultiplePolygon);
             if (viewModel.ListRegions != null && viewModel.ListRegions.Count > 0)

@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Server;
 using Stubs.Device;
 using Xunit;
@@ -83,6 +85,8 @@ namespace TORTATEC.CustomerApp.Tests
             using (var phone = RentBusPage(out Customer c))
             {
                 Assert.Contains("RentBusForStation", phone.Do("tap Next"));
+                phone.Do("type \"" + c.FullName + "\" Trần Văn Nam");
+                phone.Do("type " + c.Phone + " 0912345678");
                 Assert.Contains("Chợ Bến Thành", PickOnMap(phone, "pinmap.png"));
                 Assert.Contains("\"120,000 VNĐ\"", PickOnMap(phone, "pinmap.png #2", Landmark81));
                 phone.Do("tap Add stop");
@@ -93,6 +97,7 @@ namespace TORTATEC.CustomerApp.Tests
                 Assert.Equal(71, order.ServiceType);
                 Assert.Equal(120000, order.Price);
                 Assert.Equal(new[] { "Chợ Bến Thành", "Landmark 81", "Vincom Center Đồng Khởi" }, order.Locations.Select(l => l.Address.Split(',')[0]));
+                Assert.Equal(("Trần Văn Nam", "0912345678"), (order.PassengerInfo.UserName, order.PassengerInfo.ContactPhone));
             }
         }
 
@@ -115,6 +120,40 @@ namespace TORTATEC.CustomerApp.Tests
                 Assert.Contains("Full name cannot be empty", phone.Do("tap Book your trip now"));
                 Assert.Null(LastOrder(c));
             }
+        }
+
+        // A time set for the next day: the date label follows the arrow, an hour after the first offers all its minutes
+        // (only the current hour starts a quarter of an hour on), and the order holds the day shown at that time. After
+        // 21:30 fewer than two hours are left to offer, so the order then goes without a time.
+        [Fact]
+        public void RentByStopsBooksTheDayAndTimeSetOnTheForm()
+        {
+            using (var phone = RentBusPage(out Customer c))
+            {
+                phone.Do("tap Next");
+                PickOnMap(phone, "pinmap.png");
+                PickOnMap(phone, "pinmap.png #2", Landmark81);
+                DateTime today = ShownDate(phone.Do("toggle sfcheckbox"));
+                DateTime day = ShownDate(phone.Do("tap numb_right.png"));
+                Assert.Equal(today.AddDays(1), day);
+                var hours = phone.OnUi(() => ((Syncfusion.XForms.ComboBox.SfComboBox)((Xamarin.Forms.Element)phone.App.MainPage.Navigation.NavigationStack.Last()).FindByName("HourComboBox")).DataSource.Cast<string>().ToList());
+                if (hours.Count > 1)
+                {
+                    phone.Do("pick HourComboBox " + hours[1]);
+                    Assert.Contains("#MinuteComboBox \"5\"", phone.Do("pick MinuteComboBox 5"));
+                }
+                else
+                {
+                    phone.Do("toggle sfcheckbox");
+                }
+                Assert.Contains("FindBusPage", phone.Do("tap Book your trip now"));
+                Assert.Equal(hours.Count > 1 ? day.AddHours(int.Parse(hours[1])).AddMinutes(5) : default, LastOrder(c).AppointmentTime);
+            }
+        }
+
+        static DateTime ShownDate(string screen)
+        {
+            return DateTime.ParseExact(Regex.Match(screen, "#timeLabel \"[^,]*, ([0-9/]+)\"").Groups[1].Value, "dd/MM/yyyy", CultureInfo.InvariantCulture);
         }
 
         // No time chosen (0 h 0 min) is refused; then a destination and 1 h 30 min book at the price the server holds.

@@ -76,7 +76,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
         {
             MinuteComboBox.IsEnabled = true;
             minuteList.Clear();
-            if (HourComboBox.SelectedIndex == 1)
+            if (HourComboBox.SelectedItem?.ToString() == DateTime.Now.Hour.ToString())
             {
                 for (var i = DateTime.Now.Minute + 15; i < 60; i++)
                 {
@@ -175,7 +175,9 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 }
             }
             catch (Exception ex)
-            { }
+            {
+                Crashes.TrackError(ex);
+            }
             try
             {
                 OperationResult result = await viewModel.GetPricePolicyByStopStation();
@@ -190,7 +192,9 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 }
             }
             catch (Exception ex)
-            { }
+            {
+                Crashes.TrackError(ex);
+            }
             try
             {
                 OperationResult result = await viewModel.GetPricePolicyByMultipleRegions();
@@ -205,7 +209,9 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 }
             }
             catch (Exception ex)
-            { }
+            {
+                Crashes.TrackError(ex);
+            }
 
             MessagingCenter.Send(GlobalParameter.Instance.ListPolicyByStation, "Reload");
 
@@ -262,6 +268,13 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, TORTATEC.CustomerApp.Resources.AppResource.DoesNotHaveAPricingPolicyConfigured);
                 return;
             }
+
+            if (sfcheckbox.IsChecked.GetValueOrDefault() && (HourComboBox.SelectedItem == null || MinuteComboBox.SelectedItem == null))
+            {
+                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, TORTATEC.CustomerApp.Resources.AppResource.YouHaveNotSelectedAnEstimatedTime);
+                return;
+            }
             #endregion
 
             try
@@ -272,8 +285,8 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     PassengerInfo = new ApiPassengerModel
                     {
                         PassengerOid = GlobalParameter.Instance.UserProfile.Oid,
-                        UserName = GlobalParameter.Instance.UserProfile.FullName,
-                        ContactPhone = GlobalParameter.Instance.UserProfile.ContactPhoneNumber
+                        UserName = viewModel.CustomerName,
+                        ContactPhone = viewModel.CustomerPhone
                     },
                     Locations = new List<LocationApiModel>
                     {
@@ -294,7 +307,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 {
                     int.TryParse(HourComboBox.SelectedItem.ToString(), out int hourSelect);
                     int.TryParse(MinuteComboBox.SelectedItem.ToString(), out int minuteSelect);
-                    todate = todate.AddHours(hourSelect).AddMinutes(minuteSelect);
+                    todate = todate.Date.AddHours(hourSelect).AddMinutes(minuteSelect);
                     model.AppointmentTime = todate;
                 }
                 foreach (var item in realStopList)
@@ -394,11 +407,13 @@ namespace TORTATEC.CustomerApp.View.BusForRent
         private void PreviousDate_Clicked(object sender, EventArgs e)
         {
             todate = todate.AddDays(-1);
+            timeLabel.Text = string.Format($"{GetDayOfWeekAbbr(todate.DayOfWeek)}, { todate.ToString("dd/MM/yyyy")}");
         }
 
         private void ForwardDate_Clicked(object sender, EventArgs e)
         {
             todate = todate.AddDays(1);
+            timeLabel.Text = string.Format($"{GetDayOfWeekAbbr(todate.DayOfWeek)}, { todate.ToString("dd/MM/yyyy")}");
         }
 
         private void PromotionSelection_Clicked(object sender, EventArgs e)
@@ -580,7 +595,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     {
                         phoneNumber = phoneNumber.Insert(0, "0");
                     }
-                    if (phoneNumber.Length == 10)
+                    if (phoneNumber.Length == 10 && (phoneNumber.ElementAt(1) != '0') && (phoneNumber.ElementAt(1) != '1') && (phoneNumber.ElementAt(1) != '2') && (phoneNumber.ElementAt(1) != '4'))
                     {
                         return true;
                     }

@@ -78,7 +78,10 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
             try
             {
                 OperationResult postResult = await viewModel.GetPricePolicyByStopStation();
@@ -92,7 +95,10 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
             try
             {
                 OperationResult postResult = await viewModel.GetPricePolicyByMultipleRegions();
@@ -106,7 +112,10 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
             MessagingCenter.Send(GlobalParameter.Instance.ListPolicyByStation, "Reload");
             try
             {
@@ -314,7 +323,9 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 Crashes.TrackError(ex);
             }
             await Application.Current.MainPage.Navigation.PushAsync(new MapPage(viewModel.PickupLocation, viewModel.PickupPosition));
-            await PopupNavigation.Instance.PopAsync();
+            // MapPage may have closed every popup already
+            if (PopupNavigation.Instance.PopupStack.Count > 0)
+                await PopupNavigation.Instance.PopAsync();
         }
 
         private async void PickupDest_Tapped(object sender, EventArgs e)
@@ -355,7 +366,9 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 Crashes.TrackError(ex);
             }
             await Application.Current.MainPage.Navigation.PushAsync(new MapPage(viewModel.DestAddress, viewModel.DestPosition, true));
-            await PopupNavigation.Instance.PopAsync();
+            // MapPage may have closed every popup already
+            if (PopupNavigation.Instance.PopupStack.Count > 0)
+                await PopupNavigation.Instance.PopAsync();
 
 
         }
@@ -419,6 +432,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             int minutesPassed = 0;
             while (minutes > 0)
             {
+                int minutesBefore = minutesPassed;
                 for (int i = 0; i < listPolicyByTime.Count; i++)
                 {
                     if (IsInRange(start.AddMinutes(minutesPassed).TimeOfDay, TimeSpan.Parse(listPolicyByTime[i].StartTime.ToString("HH:mm:ss")), TimeSpan.Parse(listPolicyByTime[i].EndTime.ToString("HH:mm:ss"))))
@@ -455,7 +469,11 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                         }
                     }
                 }
-
+                // No window priced this pass: none ever will
+                if (minutesPassed == minutesBefore)
+                {
+                    break;
+                }
             }
             return price;
 

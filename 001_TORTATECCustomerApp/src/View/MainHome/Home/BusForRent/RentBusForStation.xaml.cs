@@ -138,7 +138,9 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             }
             viewModel.Stop_Station_Numb = viewModel.StopList.IndexOf(place);
             await Application.Current.MainPage.Navigation.PushAsync(new MapPage(place.PlaceAddress, viewModel.StopPosition, true));
-            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
+            // MapPage may have closed every popup already
+            if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0)
+                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
         }
 
         private async void OpenSearchLocationPage(object sender, EventArgs e)
@@ -491,7 +493,9 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 Crashes.TrackError(ex);
             }
             await Application.Current.MainPage.Navigation.PushAsync(new MapPage(viewModel.PickupLocation, viewModel.PickupPosition));
-            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
+            // MapPage may have closed every popup already
+            if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0)
+                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
         }
 
         private async void PickupAddress_Tapped(object sender, EventArgs e)

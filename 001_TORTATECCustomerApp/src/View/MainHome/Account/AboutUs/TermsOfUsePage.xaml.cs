@@ -1,4 +1,6 @@
+using TORTATEC.CustomerApp.Services;
 using System;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,22 +1,37 @@
-using Newtonsoft.Json;
-using Plugin.FirebasePushNotification;
 using TORTATEC.CustomerApp.Model;
-using TORTATEC.CustomerApp.Services;
+using TORTATEC.CustomerApp.ViewModel;
+using System;
+using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PaymentForStationPage : ContentPage
     {
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private global::Xamarin.Forms.StackLayout paymentForm;
-        
-        private void InitializeComponent() {
-            global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(global::TORTATEC.CustomerApp.View.MainHome.Home.Payment.PaymentForStationPage));
-            paymentForm = this.FindByName<global::Xamarin.Forms.StackLayout>("paymentForm");
-            BindableLayout.SetItemTemplate(paymentForm, new DataTemplate(new StopTemplate().LoadDataTemplate));
+        public PaymentForStationPage()
+        {
+            InitializeComponent();
+
+            MessagingCenter.Instance.Send(string.Empty, "ProfileUpdated");
+        }
+
+        protected override bool OnBackButtonPressed()
+        {
+            return true;
+        }
+
+        void BackButton_Clicked(System.Object sender, System.EventArgs e)
+        {
+            ((NavigableElement)Application.Current.MainPage).Navigation.PopToRootAsync();
+        }
+
+        private void DropDown_Clicked(object sender, EventArgs e)
+        {
+            var expander = sender as Expander;
+            var isVisible = expander.IsExpanded;
         }
     }
 }

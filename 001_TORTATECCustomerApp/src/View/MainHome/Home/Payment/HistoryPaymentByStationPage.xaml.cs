@@ -1,5 +1,6 @@
 using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Utilities;
+using TORTATEC.CustomerApp.ViewModel.Account;
 using TORTATEC.CustomerApp.ViewModel.Account.Payment;
 using System;
 using Xamarin.CommunityToolkit.UI.Views;

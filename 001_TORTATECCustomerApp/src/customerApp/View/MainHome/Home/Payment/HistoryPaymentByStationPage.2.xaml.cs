@@ -1,9 +1,0 @@
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-
-namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
-{
-    public partial class HistoryPaymentByStationPage : ContentPage
-    {
-    }
-}

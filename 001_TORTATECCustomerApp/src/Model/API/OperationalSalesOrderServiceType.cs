@@ -1,6 +1,6 @@
 namespace TORTATEC.CustomerApp.Model.API
 {
-    // Server service type of a sales order; 70 is what RentForHourPage books with, 71 is chosen (api.md §5.2).
+    // Server service type of a sales order; 70 is what RentForHourPage books with, 71 is chosen.
     public enum OperationalSalesOrderServiceType
     {
         TaxiByHour = 70,

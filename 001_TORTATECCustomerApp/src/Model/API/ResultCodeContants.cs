@@ -1,6 +1,6 @@
 namespace TORTATEC.CustomerApp.Model.API
 {
-    // Server result codes of the login, register and OTP calls (values from api.md §2.1).
+    // Server result codes of the login, register and OTP calls.
     public enum ResultCodeContants
     {
         Success = 0,

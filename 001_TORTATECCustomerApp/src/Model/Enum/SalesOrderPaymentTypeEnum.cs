@@ -1,6 +1,6 @@
 namespace TORTATEC.CustomerApp.Model.Enum
 {
-    // How a sales order was paid (values from api.md §5.2).
+    // How a sales order was paid.
     public enum SalesOrderPaymentTypeEnum
     {
         Unpaid = 0,

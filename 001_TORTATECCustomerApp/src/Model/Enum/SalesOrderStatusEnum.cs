@@ -1,6 +1,6 @@
 namespace TORTATEC.CustomerApp.Model.Enum
 {
-    // Server status of a sales order (values from api.md §5.2).
+    // Server status of a sales order.
     public enum SalesOrderStatusEnum
     {
         New = 0,

@@ -2,6 +2,7 @@ using Plugin.FirebasePushNotification;
 using Rg.Plugins.Popup.Services;
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
+using TORTATEC.CustomerApp.Model.Enum;
 using TORTATEC.CustomerApp.Utilities;
 using System;
 using System.Collections.Generic;
@@ -99,7 +100,7 @@ namespace TORTATEC.CustomerApp
                 else if (GlobalParameter.Instance.IsLogin)
                 {
                     var responseJson = await GlobalParameter.Instance.RestServices.GetCurrentTripInfor();
-                    if (responseJson.Error == 0)
+                    if (responseJson.Error == ErrorCode.NoError)
                     {
                         var tripInfor = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(responseJson.DataSample.ToString());
                         GlobalParameter.Instance.LocalServices.ParseToLocalService(tripInfor);
@@ -108,7 +109,7 @@ namespace TORTATEC.CustomerApp
                             MessagingCenter.Instance.Send(string.Empty, "HasOrder");
                         }
                     }
-                    else if (responseJson.Error == 30)
+                    else if (responseJson.Error == GlobalError.Dont_Have_Trip)
                     {
                         GlobalParameter.Instance.LocalServices.ResetUserService();
                     }
@@ -174,7 +175,7 @@ namespace TORTATEC.CustomerApp
                 if (GlobalParameter.Instance.IsLogin)
                 {
                     var responseJson = await GlobalParameter.Instance.RestServices.GetCurrentTripInfor();
-                    if (responseJson.Error == 0)
+                    if (responseJson.Error == ErrorCode.NoError)
                     {
                         var tripInfor = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(responseJson.DataSample.ToString());
                         GlobalParameter.Instance.LocalServices.ParseToLocalService(tripInfor);
@@ -183,7 +184,7 @@ namespace TORTATEC.CustomerApp
                             MessagingCenter.Instance.Send(string.Empty, "HasOrder");
                         }
                     }
-                    else if (responseJson.Error == 30)
+                    else if (responseJson.Error == GlobalError.Dont_Have_Trip)
                     {
                         GlobalParameter.Instance.LocalServices.ResetUserService();
                     }

@@ -134,7 +134,7 @@ namespace TORTATEC.CustomerApp
                     if (!string.IsNullOrEmpty(connectionId))
                     {
                         OperationResult result = await GlobalParameter.Instance.RestServices.UpdateSignalRConnectionID(connectionId);
-                        if (result.Error == 301)
+                        if (result.Error == ErrorCode.UnauthorizedError)
                         {
                             await PopupNavigation.Instance.PopAsync(true);
                             if (GlobalParameter.Instance.DbService.DropUserTable() == 0)
@@ -148,7 +148,7 @@ namespace TORTATEC.CustomerApp
                             GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification,AppResource.PleaseLogInToContinue);
                             return;
                         }
-                        if (result.Error == 0)
+                        if (result.Error == ErrorCode.NoError)
                         {
                             SignalRStateChanged?.Invoke("Connected", new EventArgs());
                         }
@@ -158,7 +158,7 @@ namespace TORTATEC.CustomerApp
                     OperationResult response1 = await GlobalParameter.Instance.RestServices.GetCurrentTripInfor();
 
                     // check user status  if not active -> logout
-                    if (response1.Error == 301)
+                    if (response1.Error == ErrorCode.UnauthorizedError)
                     {
 
                         await PopupNavigation.Instance.PopAsync(true);
@@ -173,7 +173,7 @@ namespace TORTATEC.CustomerApp
                         GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification,AppResource.PleaseLogInToContinue);
                         return;
                     }
-                    if (response1.Error == 0)
+                    if (response1.Error == ErrorCode.NoError)
                     {
                         ApiCurrentTripInfor currentTrip = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(response1.DataSample.ToString());
                         GlobalParameter.Instance.LocalServices.ParseToLocalService(currentTrip);
@@ -196,7 +196,7 @@ namespace TORTATEC.CustomerApp
             try
             {
                 OperationResult response1 = await GlobalParameter.Instance.RestServices.GetCurrentTripInfor();
-                if (response1.Error == 301)
+                if (response1.Error == ErrorCode.UnauthorizedError)
                 {
                     await PopupNavigation.Instance.PopAsync(true);
                     GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification,AppResource.PleaseLogInToContinue);
@@ -263,7 +263,7 @@ namespace TORTATEC.CustomerApp
                     }
 
                     OperationResult response = await GlobalParameter.Instance.RestServices.GetVietMapRouteDirection(originPosition, destinationPosition);
-                    if (response.Error == 301)
+                    if (response.Error == ErrorCode.UnauthorizedError)
                     {
                         await PopupNavigation.Instance.PopAsync(true);
                         GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification,AppResource.PleaseLogInToContinue);
@@ -297,12 +297,12 @@ namespace TORTATEC.CustomerApp
                     try
                     {
                         OperationResult res = await GlobalParameter.Instance.RestServices.GetTripBilling(GlobalParameter.Instance.CurrentService.ServiceOid);
-                        if (res.Error == 301)
+                        if (res.Error == ErrorCode.UnauthorizedError)
                         {
                             await PopupNavigation.Instance.PopAsync(true);
                             GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification,AppResource.PleaseLogInToContinue);
                         }
-                        else if (res.Error == 0 && res.DataSample != null)
+                        else if (res.Error == ErrorCode.NoError && res.DataSample != null)
                         {
                             BillingInfoSalesOrderModelApiResultModel billingInfo = JsonConvert.DeserializeObject<BillingInfoSalesOrderModelApiResultModel>(res.DataSample.ToString());
                             CurrentUserService cus = GlobalParameter.Instance.CurrentService;
@@ -457,7 +457,7 @@ namespace TORTATEC.CustomerApp
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     OperationResult response = await GlobalParameter.Instance.RestServices.GetCurrentTripInfor();
-                    if (response.Error == 0)
+                    if (response.Error == ErrorCode.NoError)
                     {
                         ApiCurrentTripInfor currentTrip = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(response.DataSample.ToString());
                         GlobalParameter.Instance.LocalServices.ParseToLocalService(currentTrip);
@@ -504,7 +504,7 @@ namespace TORTATEC.CustomerApp
             try
             {
                 OperationResult response = await GlobalParameter.Instance.RestServices.GetAppCustomerVersion();
-                if (response.Error == 0)
+                if (response.Error == ErrorCode.NoError)
                 {
                     ApiAppVersion appVersion = JsonConvert.DeserializeObject<ApiAppVersion>(response.DataSample.ToString());
                     if (Device.RuntimePlatform == Device.Android)

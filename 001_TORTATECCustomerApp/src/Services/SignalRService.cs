@@ -101,7 +101,7 @@ namespace TORTATEC.CustomerApp.Services
                     if (!string.IsNullOrEmpty(ConnectionHub.ConnectionId))
                     {
                         var result = await GlobalParameter.Instance.RestServices.UpdateSignalRConnectionID(ConnectionHub.ConnectionId);
-                        if (result.Error == 0)
+                        if (result.Error == ErrorCode.NoError)
                         {
                             MainPage.SignalRStateChanged?.Invoke("Reconnected", new EventArgs());
                         }
@@ -159,7 +159,7 @@ namespace TORTATEC.CustomerApp.Services
                     if (!string.IsNullOrEmpty(ConnectionHub.ConnectionId))
                     {
                         var result = await GlobalParameter.Instance.RestServices.UpdateSignalRConnectionID(ConnectionHub.ConnectionId);
-                        if (result.Error == 0)
+                        if (result.Error == ErrorCode.NoError)
                         {
                             MainPage.SignalRStateChanged?.Invoke("Connected", new EventArgs());
                         }

@@ -55,22 +55,22 @@ namespace TORTATEC.CustomerApp
         /// <summary>
         /// Activates the selected tab when the switch tab event is triggered.
         /// </summary>
-        public void SwitchView(string syntax)
+        public void SwitchView(string menuText)
         {
             for (int i = 0; i < gridMain.Children.Count; i++)
             {
                 gridMain.Children[i].IsVisible = false;
             }
 
-            if (syntax == AppResource.HomePage)
+            if (menuText == AppResource.HomePage)
             {
                 home.IsVisible = true;
             }
-            else if (syntax == AppResource.Contact)
+            else if (menuText == AppResource.Contact)
             {
                 contact.IsVisible = true;
             }
-            else if (syntax == AppResource.Account)
+            else if (menuText == AppResource.Account)
             {
                 personal.IsVisible = true;
 

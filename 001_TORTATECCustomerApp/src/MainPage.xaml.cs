@@ -155,10 +155,10 @@ namespace TORTATEC.CustomerApp
                     }
 
                     //Re-check user status on the first time screen is displayed
-                    OperationResult response1 = await GlobalParameter.Instance.RestServices.GetCurrentTripInfor();
+                    OperationResult tripResponse = await GlobalParameter.Instance.RestServices.GetCurrentTripInfor();
 
                     // check user status  if not active -> logout
-                    if (response1.Error == ErrorCode.UnauthorizedError)
+                    if (tripResponse.Error == ErrorCode.UnauthorizedError)
                     {
 
                         await PopupNavigation.Instance.PopAsync(true);
@@ -173,9 +173,9 @@ namespace TORTATEC.CustomerApp
                         GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification,AppResource.PleaseLogInToContinue);
                         return;
                     }
-                    if (response1.Error == ErrorCode.NoError)
+                    if (tripResponse.Error == ErrorCode.NoError)
                     {
-                        ApiCurrentTripInfor currentTrip = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(response1.DataSample.ToString());
+                        ApiCurrentTripInfor currentTrip = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(tripResponse.DataSample.ToString());
                         GlobalParameter.Instance.LocalServices.ParseToLocalService(currentTrip);
                     }
                     if (GlobalParameter.Instance.CurrentService.ServiceType != ServiceType.None)
@@ -195,8 +195,8 @@ namespace TORTATEC.CustomerApp
             
             try
             {
-                OperationResult response1 = await GlobalParameter.Instance.RestServices.GetCurrentTripInfor();
-                if (response1.Error == ErrorCode.UnauthorizedError)
+                OperationResult tripResponse = await GlobalParameter.Instance.RestServices.GetCurrentTripInfor();
+                if (tripResponse.Error == ErrorCode.UnauthorizedError)
                 {
                     await PopupNavigation.Instance.PopAsync(true);
                     GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification,AppResource.PleaseLogInToContinue);
@@ -204,7 +204,7 @@ namespace TORTATEC.CustomerApp
                 }
                 else
                 {
-                    ApiCurrentTripInfor currentTrip = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(response1.DataSample.ToString());
+                    ApiCurrentTripInfor currentTrip = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(tripResponse.DataSample.ToString());
                     GlobalParameter.Instance.LocalServices.ParseToLocalService(currentTrip);
                 }
                 GlobalParameter.Instance.CurrentService.ServiceState = ServiceState.DriverFound;
@@ -419,10 +419,10 @@ namespace TORTATEC.CustomerApp
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    JObject o = JObject.Parse(e.data.ToString());
-                    if (o!= null)
+                    JObject payload = JObject.Parse(e.data.ToString());
+                    if (payload!= null)
                     {
-                        string strMessage = o["Message"].Value<string>();
+                        string strMessage = payload["Message"].Value<string>();
                         GlobalParameter.Instance.CurrentService.ServiceState = ServiceState.ReachStopPoint;
                         MessagingCenter.Instance.Send(string.Empty, "HasOrder");
                         GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, strMessage);

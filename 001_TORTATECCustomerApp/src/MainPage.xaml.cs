@@ -305,8 +305,7 @@ namespace TORTATEC.CustomerApp
                         else if (res.Error == ErrorCode.NoError && res.DataSample != null)
                         {
                             BillingInfoSalesOrderModelApiResultModel billingInfo = JsonConvert.DeserializeObject<BillingInfoSalesOrderModelApiResultModel>(res.DataSample.ToString());
-                            CurrentUserService cus = GlobalParameter.Instance.CurrentService;
-                            cus.TripBilling = new TripBillingInfor
+                            GlobalParameter.Instance.CurrentService.TripBilling = new TripBillingInfor
                             {
                                 CustomerName = GlobalParameter.Instance.CurrentService.Data.CustomerName,
                                 CustomerPhone = GlobalParameter.Instance.CurrentService.Data.CustomerPhone,

@@ -1,4 +1,4 @@
-// The app's missing ApiRoute: every address RestService, SignalRService and MapPage use, built from one base address.
+// The app's ApiRoute: every address RestService, SignalRService and MapPage use, built from one base address.
 // The back end, its SignalR hub and the map services (VietMap, Google, OSRM) are all served by stubs/Server.
 using System;
 

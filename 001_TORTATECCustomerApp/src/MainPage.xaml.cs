@@ -55,22 +55,22 @@ namespace TORTATEC.CustomerApp
         /// <summary>
         /// Activates the selected tab when the switch tab event is triggered.
         /// </summary>
-        public void SwitchView(string syntax)
+        public void SwitchView(string menuText)
         {
             for (int i = 0; i < gridMain.Children.Count; i++)
             {
                 gridMain.Children[i].IsVisible = false;
             }
 
-            if (syntax == AppResource.HomePage)
+            if (menuText == AppResource.HomePage)
             {
                 home.IsVisible = true;
             }
-            else if (syntax == AppResource.Contact)
+            else if (menuText == AppResource.Contact)
             {
                 contact.IsVisible = true;
             }
-            else if (syntax == AppResource.Account)
+            else if (menuText == AppResource.Account)
             {
                 personal.IsVisible = true;
 
@@ -134,7 +134,7 @@ namespace TORTATEC.CustomerApp
                     if (!string.IsNullOrEmpty(connectionId))
                     {
                         OperationResult result = await GlobalParameter.Instance.RestServices.UpdateSignalRConnectionID(connectionId);
-                        if (result.Error == 301)
+                        if (result.Error == ErrorCode.UnauthorizedError)
                         {
                             await PopupNavigation.Instance.PopAsync(true);
                             if (GlobalParameter.Instance.DbService.DropUserTable() == 0)
@@ -148,17 +148,17 @@ namespace TORTATEC.CustomerApp
                             GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification,AppResource.PleaseLogInToContinue);
                             return;
                         }
-                        if (result.Error == 0)
+                        if (result.Error == ErrorCode.NoError)
                         {
                             SignalRStateChanged?.Invoke("Connected", new EventArgs());
                         }
                     }
 
                     //Re-check user status on the first time screen is displayed
-                    OperationResult response1 = await GlobalParameter.Instance.RestServices.GetCurrentTripInfor();
+                    OperationResult tripResponse = await GlobalParameter.Instance.RestServices.GetCurrentTripInfor();
 
                     // check user status  if not active -> logout
-                    if (response1.Error == 301)
+                    if (tripResponse.Error == ErrorCode.UnauthorizedError)
                     {
 
                         await PopupNavigation.Instance.PopAsync(true);
@@ -173,9 +173,9 @@ namespace TORTATEC.CustomerApp
                         GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification,AppResource.PleaseLogInToContinue);
                         return;
                     }
-                    if (response1.Error == 0)
+                    if (tripResponse.Error == ErrorCode.NoError)
                     {
-                        ApiCurrentTripInfor currentTrip = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(response1.DataSample.ToString());
+                        ApiCurrentTripInfor currentTrip = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(tripResponse.DataSample.ToString());
                         GlobalParameter.Instance.LocalServices.ParseToLocalService(currentTrip);
                     }
                     if (GlobalParameter.Instance.CurrentService.ServiceType != ServiceType.None)
@@ -195,8 +195,8 @@ namespace TORTATEC.CustomerApp
             
             try
             {
-                OperationResult response1 = await GlobalParameter.Instance.RestServices.GetCurrentTripInfor();
-                if (response1.Error == 301)
+                OperationResult tripResponse = await GlobalParameter.Instance.RestServices.GetCurrentTripInfor();
+                if (tripResponse.Error == ErrorCode.UnauthorizedError)
                 {
                     await PopupNavigation.Instance.PopAsync(true);
                     GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification,AppResource.PleaseLogInToContinue);
@@ -204,7 +204,7 @@ namespace TORTATEC.CustomerApp
                 }
                 else
                 {
-                    ApiCurrentTripInfor currentTrip = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(response1.DataSample.ToString());
+                    ApiCurrentTripInfor currentTrip = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(tripResponse.DataSample.ToString());
                     GlobalParameter.Instance.LocalServices.ParseToLocalService(currentTrip);
                 }
                 GlobalParameter.Instance.CurrentService.ServiceState = ServiceState.DriverFound;
@@ -263,7 +263,7 @@ namespace TORTATEC.CustomerApp
                     }
 
                     OperationResult response = await GlobalParameter.Instance.RestServices.GetVietMapRouteDirection(originPosition, destinationPosition);
-                    if (response.Error == 301)
+                    if (response.Error == ErrorCode.UnauthorizedError)
                     {
                         await PopupNavigation.Instance.PopAsync(true);
                         GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification,AppResource.PleaseLogInToContinue);
@@ -297,16 +297,15 @@ namespace TORTATEC.CustomerApp
                     try
                     {
                         OperationResult res = await GlobalParameter.Instance.RestServices.GetTripBilling(GlobalParameter.Instance.CurrentService.ServiceOid);
-                        if (res.Error == 301)
+                        if (res.Error == ErrorCode.UnauthorizedError)
                         {
                             await PopupNavigation.Instance.PopAsync(true);
                             GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification,AppResource.PleaseLogInToContinue);
                         }
-                        else if (res.Error == 0 && res.DataSample != null)
+                        else if (res.Error == ErrorCode.NoError && res.DataSample != null)
                         {
                             BillingInfoSalesOrderModelApiResultModel billingInfo = JsonConvert.DeserializeObject<BillingInfoSalesOrderModelApiResultModel>(res.DataSample.ToString());
-                            CurrentUserService cus = GlobalParameter.Instance.CurrentService;
-                            cus.TripBilling = new TripBillingInfor
+                            GlobalParameter.Instance.CurrentService.TripBilling = new TripBillingInfor
                             {
                                 CustomerName = GlobalParameter.Instance.CurrentService.Data.CustomerName,
                                 CustomerPhone = GlobalParameter.Instance.CurrentService.Data.CustomerPhone,
@@ -419,10 +418,10 @@ namespace TORTATEC.CustomerApp
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    JObject o = JObject.Parse(e.data.ToString());
-                    if (o!= null)
+                    JObject payload = JObject.Parse(e.data.ToString());
+                    if (payload!= null)
                     {
-                        string strMessage = o["Message"].Value<string>();
+                        string strMessage = payload["Message"].Value<string>();
                         GlobalParameter.Instance.CurrentService.ServiceState = ServiceState.ReachStopPoint;
                         MessagingCenter.Instance.Send(string.Empty, "HasOrder");
                         GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, strMessage);
@@ -457,7 +456,7 @@ namespace TORTATEC.CustomerApp
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     OperationResult response = await GlobalParameter.Instance.RestServices.GetCurrentTripInfor();
-                    if (response.Error == 0)
+                    if (response.Error == ErrorCode.NoError)
                     {
                         ApiCurrentTripInfor currentTrip = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(response.DataSample.ToString());
                         GlobalParameter.Instance.LocalServices.ParseToLocalService(currentTrip);
@@ -504,7 +503,7 @@ namespace TORTATEC.CustomerApp
             try
             {
                 OperationResult response = await GlobalParameter.Instance.RestServices.GetAppCustomerVersion();
-                if (response.Error == 0)
+                if (response.Error == ErrorCode.NoError)
                 {
                     ApiAppVersion appVersion = JsonConvert.DeserializeObject<ApiAppVersion>(response.DataSample.ToString());
                     if (Device.RuntimePlatform == Device.Android)

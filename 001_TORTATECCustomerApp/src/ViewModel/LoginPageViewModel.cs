@@ -274,7 +274,7 @@ namespace TORTATEC.CustomerApp.ViewModel
 
                     if (await GetInfor())
                     {
-                        DataPersonalInfor dataTest = new DataPersonalInfor()
+                        DataPersonalInfor personalInfor = new DataPersonalInfor()
                         {
                             Avatar = GlobalParameter.Instance.UserProfile.AvatarURL,
                             Token = token,
@@ -287,7 +287,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                             Gender = GlobalParameter.Instance.UserProfile.Gender,
                             FullName = GlobalParameter.Instance.UserProfile.FullName,
                         };
-                        GlobalParameter.Instance.DbService.InsertUserTable(dataTest);
+                        GlobalParameter.Instance.DbService.InsertUserTable(personalInfor);
                     }
                     else
                     {
@@ -323,7 +323,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                         !string.IsNullOrEmpty(contactEmail) && !string.IsNullOrEmpty(password) &&
                         !string.IsNullOrEmpty(confPassword))
                 {
-                    ApiRequestRegister test = new ApiRequestRegister()
+                    ApiRequestRegister request = new ApiRequestRegister()
                     {
                         FullName = fullName,
                         LoginPhoneNumber = loginPhoneNumber,
@@ -331,7 +331,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                         Password = password,
                         ConfirmPassword = confPassword,
                     };
-                    OperationResult result = await GlobalParameter.Instance.RestServices.Register(test);
+                    OperationResult result = await GlobalParameter.Instance.RestServices.Register(request);
 
                     switch (result.Error)
                     {
@@ -388,13 +388,13 @@ namespace TORTATEC.CustomerApp.ViewModel
                         resultCode.Message = AppResource.OTPNotValid;
                         return resultCode;
                     }
-                    var ssemv = new ApiRequestConfirmRegisterOTP()
+                    var request = new ApiRequestConfirmRegisterOTP()
                     {
                         LoginPhoneNumber = loginPhoneNumber,
                         OTP = otp,
                     };
 
-                    OperationResult requestConfirmRegisterOTPResult = await GlobalParameter.Instance.RestServices.RequestConfirmRegisterOTP(ssemv);
+                    OperationResult requestConfirmRegisterOTPResult = await GlobalParameter.Instance.RestServices.RequestConfirmRegisterOTP(request);
                     switch (requestConfirmRegisterOTPResult.Error)
                     {
                         case (int)ResultCodeContants.Success:
@@ -440,12 +440,12 @@ namespace TORTATEC.CustomerApp.ViewModel
                 resultCode.Error = -1;
                 if (!string.IsNullOrEmpty(loginPhoneNum))
                 {
-                    var test = new ApiRequestForgotPassword()
+                    var request = new ApiRequestForgotPassword()
                     {
                         LoginPhoneNumber = loginPhoneNum,
                     };
 
-                    OperationResult result = await GlobalParameter.Instance.RestServices.ForgotPassword(test);
+                    OperationResult result = await GlobalParameter.Instance.RestServices.ForgotPassword(request);
 
                     if (result.Error == (int)ResultCodeContants.Success)
                     {
@@ -489,13 +489,13 @@ namespace TORTATEC.CustomerApp.ViewModel
                         resultCode.Message = AppResource.OTPNotValid;
                         return resultCode;
                     }
-                    var ssemv = new ApiRequestConfirmForgotPasswordOTP()
+                    var request = new ApiRequestConfirmForgotPasswordOTP()
                     {
                         LoginPhoneNumber = loginPhoneNum,
                         OTP = otp,
                     };
 
-                    OperationResult resultOperation = await GlobalParameter.Instance.RestServices.ConfirmForgotPasswordOTP(ssemv);
+                    OperationResult resultOperation = await GlobalParameter.Instance.RestServices.ConfirmForgotPasswordOTP(request);
 
                     switch (resultOperation.Error)
                     {
@@ -543,7 +543,7 @@ namespace TORTATEC.CustomerApp.ViewModel
 
                 if (!string.IsNullOrEmpty(loginPhoneNum) && !string.IsNullOrEmpty(otp) && !string.IsNullOrEmpty(newPass) && !string.IsNullOrEmpty(confNewPassword))
                 {
-                    var ssemv = new ApiRequestCreatePassword()
+                    var request = new ApiRequestCreatePassword()
                     {
                         LoginPhoneNumber = loginPhoneNum,
                         OTP = otp,
@@ -551,7 +551,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                         ConfirmPassword = confNewPassword,
                     };
 
-                    OperationResult result = await GlobalParameter.Instance.RestServices.CreatePassword(ssemv);
+                    OperationResult result = await GlobalParameter.Instance.RestServices.CreatePassword(request);
 
                     if (result.Error == (int)ResultCodeContants.Success)  //Thanh cong
                     {

@@ -2,6 +2,7 @@ using Microsoft.AppCenter.Crashes;
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
 using TORTATEC.CustomerApp.Model.Data;
+using TORTATEC.CustomerApp.Model.Enum;
 using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Utilities;
 using System;
@@ -250,10 +251,10 @@ namespace TORTATEC.CustomerApp.ViewModel
                     switch (result.Error)
                     {
                         case (int)ResultCodeContants.LoginInvalid:
-                            result.Error = 2;
+                            result.Error = GlobalError.Incorrect_Password;
                             break;
                         case (int)ResultCodeContants.ClientAccountNotExists:
-                            result.Error = 1;
+                            result.Error = GlobalError.Phone_Number_Not_Exist;
                             break;
                         case (int)ResultCodeContants.AccountNotActivate:
                             result.Error = 302;
@@ -297,7 +298,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                 }
                 else
                 {
-                    result.Error = 323;
+                    result.Error = GlobalError.No_Token_Return;
                     result.Message = AppResource.YourLoginKeyWasNotFound;
                 }
             }
@@ -339,11 +340,11 @@ namespace TORTATEC.CustomerApp.ViewModel
                             resultCode.Error = (int)ResultCodeContants.Success;
                             return resultCode;
                         case (int)ResultCodeContants.ClientAccountNotExists:
-                            resultCode.Error = 401;
+                            resultCode.Error = GlobalError.Failed_To_Create_Account;
                             resultCode.Message = result.Message;
                             return resultCode;
                         case (int)ResultCodeContants.AccountAlreadyExists:
-                            resultCode.Error = 403;
+                            resultCode.Error = GlobalError.Phone_Number_Already_Exists;
                             resultCode.Message = AppResource.PhoneNumberAlreadyExists;
                             return resultCode;
                         case (int)ResultCodeContants.UserPwdNotMatch:
@@ -358,7 +359,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                 }
                 else
                 {
-                    resultCode.Error = 3;
+                    resultCode.Error = GlobalError.NullData;
                     resultCode.Message = AppResource.FillInAllInformation;
                 }
             }
@@ -384,7 +385,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                 {
                     if (otp.Length < 6)
                     {
-                        resultCode.Error = 402;
+                        resultCode.Error = GlobalError.Wrong_OTP;
                         resultCode.Message = AppResource.OTPNotValid;
                         return resultCode;
                     }
@@ -401,11 +402,11 @@ namespace TORTATEC.CustomerApp.ViewModel
                             resultCode.Error = (int)ResultCodeContants.Success;
                             return resultCode;
                         case (int)ResultCodeContants.ClientAccountNotExists:
-                            resultCode.Error = 1;
+                            resultCode.Error = GlobalError.Phone_Number_Not_Exist;
                             resultCode.Message = AppResource.AccountNotExists;
                             return resultCode;
                         case (int)ResultCodeContants.ClientVerifyCodeNotFound:
-                            resultCode.Error = 402;
+                            resultCode.Error = GlobalError.Wrong_OTP;
                             resultCode.Message = AppResource.WrongOTP;
                             return resultCode;
                         default:
@@ -417,7 +418,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                 }
                 else
                 {
-                    resultCode.Error = 3;
+                    resultCode.Error = GlobalError.NullData;
                     resultCode.Message = AppResource.NotEnterOTP;
                 }
             }
@@ -459,7 +460,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                 }
                 else
                 {
-                    resultCode.Error = 3;
+                    resultCode.Error = GlobalError.NullData;
                     resultCode.Message = AppResource.NotEnterPhoneNumber;
                 }
             }
@@ -485,7 +486,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                 {
                     if (otp.Length < 6)
                     {
-                        resultCode.Error = 402;
+                        resultCode.Error = GlobalError.Wrong_OTP;
                         resultCode.Message = AppResource.OTPNotValid;
                         return resultCode;
                     }
@@ -503,11 +504,11 @@ namespace TORTATEC.CustomerApp.ViewModel
                             resultCode.Error = (int)ResultCodeContants.Success;
                             return resultCode;
                         case (int)ResultCodeContants.ClientAccountNotExists:
-                            resultCode.Error = 1;
+                            resultCode.Error = GlobalError.Phone_Number_Not_Exist;
                             resultCode.Message = AppResource.AccountNotExists;
                             return resultCode;
                         case (int)ResultCodeContants.ClientVerifyCodeNotFound:
-                            resultCode.Error = 402;
+                            resultCode.Error = GlobalError.Wrong_OTP;
                             resultCode.Message = AppResource.WrongOTP;
                             return resultCode;
                         default:
@@ -519,7 +520,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                 }
                 else
                 {
-                    resultCode.Error = 3;
+                    resultCode.Error = GlobalError.NullData;
                     resultCode.Message = AppResource.NotEnterOTP;
                 }
             }
@@ -568,7 +569,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                 }
                 else
                 {
-                    resultCode.Error = 3;
+                    resultCode.Error = GlobalError.NullData;
                     resultCode.Message = AppResource.FillInAllInformation;
                 }
             }

@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using Plugin.FirebasePushNotification;
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
+using TORTATEC.CustomerApp.Model.Enum;
 using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Utilities;
 using Xamarin.Essentials;
@@ -63,19 +64,19 @@ namespace TORTATEC.CustomerApp.ViewModel.Account.Personal
             {
                 if (!apiPassword.NewPassword.Equals(apiPassword.ConfirmNewPassword))
                 {
-                    result.Error = 202;
+                    result.Error = GlobalError.The_Confirmation_Password_Doesnt_Match;
                     result.Message = AppResource.ConfirmPasswordNotMatch + "!";
                     return result;
                 }
                 var responseResult = await GlobalParameter.Instance.RestServices.ChangePasswordWithoutOTP(apiPassword);
                 switch (responseResult.Error)
                 {
-                    case 0:
+                    case (int)ResultCodeContants.Success:
                         result.Error = 0;
                         break;
 
-                    case 10:
-                        result.Error = 2; // Mật khẩu cũ không chính xác
+                    case (int)ResultCodeContants.LoginInvalid:
+                        result.Error = GlobalError.Incorrect_Password; // Mật khẩu cũ không chính xác
                         result.Message = AppResource.OldPasswordIncorrect + "!";
                         break;
 
@@ -87,7 +88,7 @@ namespace TORTATEC.CustomerApp.ViewModel.Account.Personal
             }
             else
             {
-                result.Error = 3;
+                result.Error = GlobalError.NullData;
                 result.Message = AppResource.FillInAllInformation;
             }
             return result;

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using TORTATEC.CustomerApp.Model;
+using TORTATEC.CustomerApp.Model.Enum;
 using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Utilities;
 
@@ -39,7 +40,7 @@ namespace TORTATEC.CustomerApp.ViewModel.Account.Personal
             }
             else
             {
-                operationResult.Error = 3;
+                operationResult.Error = GlobalError.NullData;
                 operationResult.Message = AppResource.FillInAllInformation;
             }
             return operationResult;

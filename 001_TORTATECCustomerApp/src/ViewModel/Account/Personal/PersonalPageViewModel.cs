@@ -179,13 +179,13 @@ namespace TORTATEC.CustomerApp.ViewModel.Account.Personal
 
             switch (GlobalParameter.Instance.UserProfile.Gender)
             {
-                case 1:
+                case (int)GenderEnum.Male:
                     Gender = GenderEnum.Male;
                     break;
-                case 2:
+                case (int)GenderEnum.Female:
                     Gender = GenderEnum.Female;
                     break;
-                case 3:
+                case (int)GenderEnum.Other:
                     Gender = GenderEnum.Other;
                     break;
                 default:
@@ -251,7 +251,7 @@ namespace TORTATEC.CustomerApp.ViewModel.Account.Personal
             }
             else
             {
-                returnValue.Error = 3;
+                returnValue.Error = GlobalError.NullData;
                 returnValue.Message = AppResource.FillInAllInformation;
             }
             return returnValue;

@@ -30,17 +30,17 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent
         {
             var finalResult = new OperationResult();
 
-            Guid.TryParse(GlobalParameter.Instance.CurrentService.ServiceOid, out Guid result);
-            var result1 = await GlobalParameter.Instance.RestServices.CancelTrip(result, reason);
+            Guid.TryParse(GlobalParameter.Instance.CurrentService.ServiceOid, out Guid serviceOid);
+            var cancelResult = await GlobalParameter.Instance.RestServices.CancelTrip(serviceOid, reason);
 
-            if (result1.Error == 0)
+            if (cancelResult.Error == 0)
             {
                 finalResult.Error = 0;
             }
             else
             {
                 finalResult.Error = -1;
-                finalResult.Message = result1.Message;
+                finalResult.Message = cancelResult.Message;
             }
             return finalResult;
         }

@@ -85,17 +85,17 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusRoutes
             var result = await GlobalParameter.Instance.RestServices.GetRouteByOid(routeOid);
             if (result.Error == 0)
             {
-                var routes = result.DataSample as RouteInforApiModel;
+                var routeInfor = result.DataSample as RouteInforApiModel;
                 var route = new RouteInforModel()
                 {
-                    RouteName = routes.TripName,
-                    StationName = routes.RouteName,
-                    Address = routes.Location.Address,
-                    EmptySeat = routes.NumOfEmptySeat,
-                    StartOn= routes.Location.PickOnTime,
-                    Price = routes.Price,
-                    Latitude = routes.Location.AddressLat,
-                    Longitude = routes.Location.AddressLng
+                    RouteName = routeInfor.TripName,
+                    StationName = routeInfor.RouteName,
+                    Address = routeInfor.Location.Address,
+                    EmptySeat = routeInfor.NumOfEmptySeat,
+                    StartOn= routeInfor.Location.PickOnTime,
+                    Price = routeInfor.Price,
+                    Latitude = routeInfor.Location.AddressLat,
+                    Longitude = routeInfor.Location.AddressLng
                 };
 
                 return route;

@@ -55,7 +55,7 @@ namespace TORTATEC.CustomerApp.ViewModel.Account.Setting
                 new LanguageModel(AppResource.Vietnamesse, "vi")
             };
 
-            SelectedLanguage = Languages.FirstOrDefault(pro => pro.CI == GlobalParameter.Instance.LocalizationManager.CurrentCulture.TwoLetterISOLanguageName);
+            SelectedLanguage = Languages.FirstOrDefault(language => language.CI == GlobalParameter.Instance.LocalizationManager.CurrentCulture.TwoLetterISOLanguageName);
 
             MessagingCenter.Instance.Send(string.Empty, "LanguageUpdated");
         }

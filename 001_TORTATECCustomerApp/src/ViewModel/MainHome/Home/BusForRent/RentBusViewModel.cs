@@ -140,7 +140,7 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent
                                 Name = item.Name,
                                 StartTime = item.StartTime,
                                 EndTime = item.EndTime,
-                                Policy = new List<ResponsePricePolicyItemByMultipleRegionModel>(item.Policy.Where(b => b.FromActiveRegionOid.Equals(SelectedFilterFrom.Oid) && b.ToActiveRegionOid.Equals(SelectedFilterTo.Oid))),
+                                Policy = new List<ResponsePricePolicyItemByMultipleRegionModel>(item.Policy.Where(policy => policy.FromActiveRegionOid.Equals(SelectedFilterFrom.Oid) && policy.ToActiveRegionOid.Equals(SelectedFilterTo.Oid))),
                             };
                             this.FilItems.Add(respItem);
                         }
@@ -154,7 +154,7 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent
                                 Name = item.Name,
                                 StartTime = item.StartTime,
                                 EndTime = item.EndTime,
-                                Policy = new List<ResponsePricePolicyItemByMultipleRegionModel>(item.Policy.Where(a => a.FromActiveRegionOid.Equals(SelectedFilterFrom.Oid))),
+                                Policy = new List<ResponsePricePolicyItemByMultipleRegionModel>(item.Policy.Where(policy => policy.FromActiveRegionOid.Equals(SelectedFilterFrom.Oid))),
                             };
                             this.FilItems.Add(respItem);
                         }

@@ -2,6 +2,7 @@ using Microsoft.AppCenter.Crashes;
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
 using TORTATEC.CustomerApp.Model.Data;
+using TORTATEC.CustomerApp.Model.Enum;
 using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Utilities;
 using System;
@@ -250,10 +251,10 @@ namespace TORTATEC.CustomerApp.ViewModel
                     switch (result.Error)
                     {
                         case (int)ResultCodeContants.LoginInvalid:
-                            result.Error = 2;
+                            result.Error = GlobalError.Incorrect_Password;
                             break;
                         case (int)ResultCodeContants.ClientAccountNotExists:
-                            result.Error = 1;
+                            result.Error = GlobalError.Phone_Number_Not_Exist;
                             break;
                         case (int)ResultCodeContants.AccountNotActivate:
                             result.Error = 302;
@@ -274,7 +275,7 @@ namespace TORTATEC.CustomerApp.ViewModel
 
                     if (await GetInfor())
                     {
-                        DataPersonalInfor dataTest = new DataPersonalInfor()
+                        DataPersonalInfor personalInfor = new DataPersonalInfor()
                         {
                             Avatar = GlobalParameter.Instance.UserProfile.AvatarURL,
                             Token = token,
@@ -287,7 +288,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                             Gender = GlobalParameter.Instance.UserProfile.Gender,
                             FullName = GlobalParameter.Instance.UserProfile.FullName,
                         };
-                        GlobalParameter.Instance.DbService.InsertUserTable(dataTest);
+                        GlobalParameter.Instance.DbService.InsertUserTable(personalInfor);
                     }
                     else
                     {
@@ -297,7 +298,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                 }
                 else
                 {
-                    result.Error = 323;
+                    result.Error = GlobalError.No_Token_Return;
                     result.Message = AppResource.YourLoginKeyWasNotFound;
                 }
             }
@@ -323,7 +324,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                         !string.IsNullOrEmpty(contactEmail) && !string.IsNullOrEmpty(password) &&
                         !string.IsNullOrEmpty(confPassword))
                 {
-                    ApiRequestRegister test = new ApiRequestRegister()
+                    ApiRequestRegister request = new ApiRequestRegister()
                     {
                         FullName = fullName,
                         LoginPhoneNumber = loginPhoneNumber,
@@ -331,7 +332,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                         Password = password,
                         ConfirmPassword = confPassword,
                     };
-                    OperationResult result = await GlobalParameter.Instance.RestServices.Register(test);
+                    OperationResult result = await GlobalParameter.Instance.RestServices.Register(request);
 
                     switch (result.Error)
                     {
@@ -339,11 +340,11 @@ namespace TORTATEC.CustomerApp.ViewModel
                             resultCode.Error = (int)ResultCodeContants.Success;
                             return resultCode;
                         case (int)ResultCodeContants.ClientAccountNotExists:
-                            resultCode.Error = 401;
+                            resultCode.Error = GlobalError.Failed_To_Create_Account;
                             resultCode.Message = result.Message;
                             return resultCode;
                         case (int)ResultCodeContants.AccountAlreadyExists:
-                            resultCode.Error = 403;
+                            resultCode.Error = GlobalError.Phone_Number_Already_Exists;
                             resultCode.Message = AppResource.PhoneNumberAlreadyExists;
                             return resultCode;
                         case (int)ResultCodeContants.UserPwdNotMatch:
@@ -358,7 +359,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                 }
                 else
                 {
-                    resultCode.Error = 3;
+                    resultCode.Error = GlobalError.NullData;
                     resultCode.Message = AppResource.FillInAllInformation;
                 }
             }
@@ -384,28 +385,28 @@ namespace TORTATEC.CustomerApp.ViewModel
                 {
                     if (otp.Length < 6)
                     {
-                        resultCode.Error = 402;
+                        resultCode.Error = GlobalError.Wrong_OTP;
                         resultCode.Message = AppResource.OTPNotValid;
                         return resultCode;
                     }
-                    var ssemv = new ApiRequestConfirmRegisterOTP()
+                    var request = new ApiRequestConfirmRegisterOTP()
                     {
                         LoginPhoneNumber = loginPhoneNumber,
                         OTP = otp,
                     };
 
-                    OperationResult requestConfirmRegisterOTPResult = await GlobalParameter.Instance.RestServices.RequestConfirmRegisterOTP(ssemv);
+                    OperationResult requestConfirmRegisterOTPResult = await GlobalParameter.Instance.RestServices.RequestConfirmRegisterOTP(request);
                     switch (requestConfirmRegisterOTPResult.Error)
                     {
                         case (int)ResultCodeContants.Success:
                             resultCode.Error = (int)ResultCodeContants.Success;
                             return resultCode;
                         case (int)ResultCodeContants.ClientAccountNotExists:
-                            resultCode.Error = 1;
+                            resultCode.Error = GlobalError.Phone_Number_Not_Exist;
                             resultCode.Message = AppResource.AccountNotExists;
                             return resultCode;
                         case (int)ResultCodeContants.ClientVerifyCodeNotFound:
-                            resultCode.Error = 402;
+                            resultCode.Error = GlobalError.Wrong_OTP;
                             resultCode.Message = AppResource.WrongOTP;
                             return resultCode;
                         default:
@@ -417,7 +418,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                 }
                 else
                 {
-                    resultCode.Error = 3;
+                    resultCode.Error = GlobalError.NullData;
                     resultCode.Message = AppResource.NotEnterOTP;
                 }
             }
@@ -440,12 +441,12 @@ namespace TORTATEC.CustomerApp.ViewModel
                 resultCode.Error = -1;
                 if (!string.IsNullOrEmpty(loginPhoneNum))
                 {
-                    var test = new ApiRequestForgotPassword()
+                    var request = new ApiRequestForgotPassword()
                     {
                         LoginPhoneNumber = loginPhoneNum,
                     };
 
-                    OperationResult result = await GlobalParameter.Instance.RestServices.ForgotPassword(test);
+                    OperationResult result = await GlobalParameter.Instance.RestServices.ForgotPassword(request);
 
                     if (result.Error == (int)ResultCodeContants.Success)
                     {
@@ -459,7 +460,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                 }
                 else
                 {
-                    resultCode.Error = 3;
+                    resultCode.Error = GlobalError.NullData;
                     resultCode.Message = AppResource.NotEnterPhoneNumber;
                 }
             }
@@ -485,17 +486,17 @@ namespace TORTATEC.CustomerApp.ViewModel
                 {
                     if (otp.Length < 6)
                     {
-                        resultCode.Error = 402;
+                        resultCode.Error = GlobalError.Wrong_OTP;
                         resultCode.Message = AppResource.OTPNotValid;
                         return resultCode;
                     }
-                    var ssemv = new ApiRequestConfirmForgotPasswordOTP()
+                    var request = new ApiRequestConfirmForgotPasswordOTP()
                     {
                         LoginPhoneNumber = loginPhoneNum,
                         OTP = otp,
                     };
 
-                    OperationResult resultOperation = await GlobalParameter.Instance.RestServices.ConfirmForgotPasswordOTP(ssemv);
+                    OperationResult resultOperation = await GlobalParameter.Instance.RestServices.ConfirmForgotPasswordOTP(request);
 
                     switch (resultOperation.Error)
                     {
@@ -503,11 +504,11 @@ namespace TORTATEC.CustomerApp.ViewModel
                             resultCode.Error = (int)ResultCodeContants.Success;
                             return resultCode;
                         case (int)ResultCodeContants.ClientAccountNotExists:
-                            resultCode.Error = 1;
+                            resultCode.Error = GlobalError.Phone_Number_Not_Exist;
                             resultCode.Message = AppResource.AccountNotExists;
                             return resultCode;
                         case (int)ResultCodeContants.ClientVerifyCodeNotFound:
-                            resultCode.Error = 402;
+                            resultCode.Error = GlobalError.Wrong_OTP;
                             resultCode.Message = AppResource.WrongOTP;
                             return resultCode;
                         default:
@@ -519,7 +520,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                 }
                 else
                 {
-                    resultCode.Error = 3;
+                    resultCode.Error = GlobalError.NullData;
                     resultCode.Message = AppResource.NotEnterOTP;
                 }
             }
@@ -543,7 +544,7 @@ namespace TORTATEC.CustomerApp.ViewModel
 
                 if (!string.IsNullOrEmpty(loginPhoneNum) && !string.IsNullOrEmpty(otp) && !string.IsNullOrEmpty(newPass) && !string.IsNullOrEmpty(confNewPassword))
                 {
-                    var ssemv = new ApiRequestCreatePassword()
+                    var request = new ApiRequestCreatePassword()
                     {
                         LoginPhoneNumber = loginPhoneNum,
                         OTP = otp,
@@ -551,7 +552,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                         ConfirmPassword = confNewPassword,
                     };
 
-                    OperationResult result = await GlobalParameter.Instance.RestServices.CreatePassword(ssemv);
+                    OperationResult result = await GlobalParameter.Instance.RestServices.CreatePassword(request);
 
                     if (result.Error == (int)ResultCodeContants.Success)  //Thanh cong
                     {
@@ -568,7 +569,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                 }
                 else
                 {
-                    resultCode.Error = 3;
+                    resultCode.Error = GlobalError.NullData;
                     resultCode.Message = AppResource.FillInAllInformation;
                 }
             }

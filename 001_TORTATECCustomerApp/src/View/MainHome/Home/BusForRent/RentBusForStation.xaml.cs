@@ -1,6 +1,7 @@
 using Microsoft.AppCenter.Crashes;
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
+using TORTATEC.CustomerApp.Model.Enum;
 using TORTATEC.CustomerApp.Utilities;
 using TORTATEC.CustomerApp.View.MainHome.Map;
 using TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent;
@@ -323,7 +324,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     });
                 }
                 OperationResult result = await GlobalParameter.Instance.RestServices.BookingTrip(model);
-                if (result.Error == 301)
+                if (result.Error == ErrorCode.UnauthorizedError)
                 {
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
                     GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, TORTATEC.CustomerApp.Resources.AppResource.PleaseLogInToContinue);
@@ -347,7 +348,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
                     return;
                 }
-                else if (result.Error == 130)
+                else if (result.Error == GlobalError.Trip_Not_Complete)
                 {
                     if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0)
                     {

@@ -3,6 +3,7 @@ using Rg.Plugins.Popup.Services;
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
 using TORTATEC.CustomerApp.Model.API.OSRMAPI;
+using TORTATEC.CustomerApp.Model.Enum;
 using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Utilities;
 using TORTATEC.CustomerApp.View.MainHome.Map;
@@ -224,7 +225,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 int.TryParse(Minute, out int countMinute);
                 bookingRequestModel.Estimate = new TimeSpan(countHour, countMinute, 0);
                 OperationResult result = await GlobalParameter.Instance.RestServices.BookingTrip(bookingRequestModel);
-                if (result.Error == 301)
+                if (result.Error == ErrorCode.UnauthorizedError)
                 {
                     await PopupNavigation.Instance.PopAsync();
                     GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.PleaseLogInToContinue);
@@ -247,7 +248,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     await Application.Current.MainPage.Navigation.PushAsync(sendingRequestPage);
                     await PopupNavigation.Instance.PopAsync();
                 }
-                else if (result.Error == 130)
+                else if (result.Error == GlobalError.Trip_Not_Complete)
                 {
                     if (PopupNavigation.Instance.PopupStack.Count > 0)
                     {
@@ -259,7 +260,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 else
                 {
                     await PopupNavigation.Instance.PopAsync();
-                    if (result.Error == -1)
+                    if (result.Error == ErrorCode.ConnectionError)
                     {
                         GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Error, AppResource.ThereWasAnErrorTryingToConnectToTheServer + "\n" + result.Message);
                     }

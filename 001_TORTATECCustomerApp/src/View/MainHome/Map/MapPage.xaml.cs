@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
 using TORTATEC.CustomerApp.Model.API.OSRMAPI;
+using TORTATEC.CustomerApp.Model.Enum;
 using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Utilities;
 using Xamarin.Essentials;
@@ -270,7 +271,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
             {
                 OperationResult opResult = IsPointInPolygon(mapPosition.Lat, mapPosition.Lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data);
-                if (opResult.Error != 6)
+                if (opResult.Error != GlobalError.Not_Inside_Polygon)
                 {
                     if (opResult.Error != 0)
                     {
@@ -385,7 +386,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
             {
                 OperationResult opResult = IsPointInPolygon(currentPossition.Latitude, currentPossition.Longitude, GlobalParameter.Instance.ListMultiplePolygon[i].Data);
-                if (opResult.Error != 6)
+                if (opResult.Error != GlobalError.Not_Inside_Polygon)
                 {
                     if (opResult.Error != 0)
                     {
@@ -590,13 +591,13 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                     }
                 }
 
-                opResult.Error = isInside ? 0 : 6;
+                opResult.Error = isInside ? GlobalError.NO_ERROR : GlobalError.Not_Inside_Polygon;
             }
             catch (System.Exception ex)
             {
                 Crashes.TrackError(ex);
 
-                opResult.Error = -1;
+                opResult.Error = GlobalError.Unknown;
             }
 
             return opResult;

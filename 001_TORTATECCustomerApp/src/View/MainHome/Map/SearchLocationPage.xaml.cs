@@ -4,6 +4,7 @@ using Rg.Plugins.Popup.Services;
 using Rg.Plugins.Popup.Pages;
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
+using TORTATEC.CustomerApp.Model.Enum;
 using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Utilities;
 using TORTATEC.CustomerApp.View.Popup;
@@ -196,13 +197,13 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                         isInside = !isInside;
                     }
                 }
-                result.Error = isInside == true ? 0 : 6;
+                result.Error = isInside == true ? GlobalError.NO_ERROR : GlobalError.Not_Inside_Polygon;
             }
             catch (Exception e)
             {
 
                 Crashes.TrackError(e);
-                result.Error = -1;
+                result.Error = GlobalError.Unknown;
             }
 
             return result;

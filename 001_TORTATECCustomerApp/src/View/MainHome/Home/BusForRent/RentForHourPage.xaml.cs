@@ -185,7 +185,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             {
                 ApiBookingTripModel bookingRequestModel = new ApiBookingTripModel
                 {
-                    ServiceType = 70,
+                    ServiceType = (int)OperationalSalesOrderServiceType.TaxiByHour,
                     PassengerInfo = new ApiPassengerModel
                     {
                         PassengerOid = GlobalParameter.Instance.UserProfile.Oid,

@@ -26,8 +26,8 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     return;
 
                 await PopupNavigation.Instance.PushAsync(new LoadingPopup(), true);
-                var CancelTrip = await viewModel.CancelTrip(viewModel.CancelReason);
-                if (CancelTrip.Error == 0)
+                var cancelResult = await viewModel.CancelTrip(viewModel.CancelReason);
+                if (cancelResult.Error == 0)
                 {
                     Utilities.GlobalParameter.Instance.LocalServices.ResetUserService();
                     await PopupNavigation.Instance.PopAsync(true);
@@ -36,7 +36,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 else
                 {
                     await PopupNavigation.Instance.PopAsync(true);
-                    Utilities.GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, TORTATEC.CustomerApp.Resources.AppResource.CancelTheTripFailed + "\n" + CancelTrip.Message);
+                    Utilities.GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, TORTATEC.CustomerApp.Resources.AppResource.CancelTheTripFailed + "\n" + cancelResult.Message);
                 }
             }
             catch (Exception ex)

@@ -426,7 +426,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
         private double Calculate_Price(List<ResponseItemPricePolicyItemByTimeModel> listPolicyByTime, DateTime start, DateTime end)
         {
             TimeSpan time = end - start;
-            bool flag = false;
+            bool firstBlockCharged = false;
             double result = time.Hours * 60;
             double minutes = time.Minutes + result;
             double price = 0;
@@ -439,13 +439,13 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     if (IsInRange(start.AddMinutes(minutesPassed).TimeOfDay, TimeSpan.Parse(listPolicyByTime[i].StartTime.ToString("HH:mm:ss")), TimeSpan.Parse(listPolicyByTime[i].EndTime.ToString("HH:mm:ss"))))
                     {
                         int index = 0;
-                        if (flag)
+                        if (firstBlockCharged)
                         {
                             index = 1;
                         }
                         else
                         {
-                            flag = true;
+                            firstBlockCharged = true;
                         }
                         for (int j = index; j < listPolicyByTime[i].Policy.Count; j++)
                         {

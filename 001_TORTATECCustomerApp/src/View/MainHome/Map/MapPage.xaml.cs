@@ -503,17 +503,17 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             }
         }
 
-        private double XAG(LatLngModel AA, LatLngModel BB, LatLngModel CC)
+        private double TriangleCentroidLat(LatLngModel AA, LatLngModel BB, LatLngModel CC)
         {
             return (AA.Lat + BB.Lat + CC.Lat) / 3;
         }
 
-        private double YAG(LatLngModel AA, LatLngModel BB, LatLngModel CC)
+        private double TriangleCentroidLng(LatLngModel AA, LatLngModel BB, LatLngModel CC)
         {
             return (AA.Lng + BB.Lng + CC.Lng) / 3;
         }
 
-        private double SA(LatLngModel AA, LatLngModel BB, LatLngModel CC)
+        private double TriangleArea(LatLngModel AA, LatLngModel BB, LatLngModel CC)
         {
             return Math.Abs((AA.Lat - BB.Lat) * (AA.Lng + BB.Lng) + (BB.Lat - CC.Lat) * (BB.Lng + CC.Lng) + (CC.Lat - AA.Lat) * (CC.Lng + AA.Lng)) / 2;
         }
@@ -523,14 +523,14 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             double cx = 0, cy = 0, all_area = 0;
             for (int i = 1; i < list.Count - 1; i++)
             {
-                double _xag = XAG(list[0], list[i], list[i + 1]);
-                double _yag = YAG(list[0], list[i], list[i + 1]);
-                double sA = SA(list[0], list[i], list[i + 1]);
+                double centroidLat = TriangleCentroidLat(list[0], list[i], list[i + 1]);
+                double centroidLng = TriangleCentroidLng(list[0], list[i], list[i + 1]);
+                double area = TriangleArea(list[0], list[i], list[i + 1]);
 
-                cx = cx + _xag * sA;
-                cy = cy + _yag * sA;
+                cx = cx + centroidLat * area;
+                cy = cy + centroidLng * area;
 
-                all_area = all_area + sA;
+                all_area = all_area + area;
             }
             if (all_area != 0)
             {

@@ -48,11 +48,11 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
 
         private async void Check_Address()
         {
-            var test = await GlobalParameter.Instance.RestServices.VietMapGeocodePlace("12 Sample Street, Example Ward, District 3, Example City");
+            var vietMapModel = await GlobalParameter.Instance.RestServices.VietMapGeocodePlace("12 Sample Street, Example Ward, District 3, Example City");
 
             for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
             {
-                if (IsPointInPolygon(test.lat, test.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
+                if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
                 {
                     result = new ObservableCollection<string>()
                     {

@@ -380,8 +380,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             try
             {
                 TimeSpan time = end - start;
-                double result = time.Hours * 60;
-                double minutes = time.Minutes + result;
+                double minutes = time.Minutes + time.Hours * 60;
                 double seconds = time.Seconds + minutes * 60;
                 int currentSeconds = 0;
                 int i = 0;
@@ -427,8 +426,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
         {
             TimeSpan time = end - start;
             bool firstBlockCharged = false;
-            double result = time.Hours * 60;
-            double minutes = time.Minutes + result;
+            double minutes = time.Minutes + time.Hours * 60;
             double price = 0;
             int minutesPassed = 0;
             while (minutes > 0)

@@ -217,7 +217,6 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             try
             {
                 listRegionOid.Clear();
-                OperationResult result = new OperationResult();
                 var vietMapModel = await GlobalParameter.Instance.RestServices.VietMapGeocodePlace(sfListView.SelectedItem.ToString());
                 if (GlobalParameter.Instance.ListMultiplePolygon.Count == 0)
                 {

@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
 using TORTATEC.CustomerApp.Model.API.OSRMAPI;
+using TORTATEC.CustomerApp.Model.Enum;
 using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Utilities;
 using Xamarin.Essentials;
@@ -270,7 +271,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
             {
                 OperationResult opResult = IsPointInPolygon(mapPosition.Lat, mapPosition.Lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data);
-                if (opResult.Error != 6)
+                if (opResult.Error != GlobalError.Not_Inside_Polygon)
                 {
                     if (opResult.Error != 0)
                     {
@@ -385,7 +386,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
             {
                 OperationResult opResult = IsPointInPolygon(currentPossition.Latitude, currentPossition.Longitude, GlobalParameter.Instance.ListMultiplePolygon[i].Data);
-                if (opResult.Error != 6)
+                if (opResult.Error != GlobalError.Not_Inside_Polygon)
                 {
                     if (opResult.Error != 0)
                     {
@@ -502,17 +503,17 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             }
         }
 
-        private double XAG(LatLngModel AA, LatLngModel BB, LatLngModel CC)
+        private double TriangleCentroidLat(LatLngModel AA, LatLngModel BB, LatLngModel CC)
         {
             return (AA.Lat + BB.Lat + CC.Lat) / 3;
         }
 
-        private double YAG(LatLngModel AA, LatLngModel BB, LatLngModel CC)
+        private double TriangleCentroidLng(LatLngModel AA, LatLngModel BB, LatLngModel CC)
         {
             return (AA.Lng + BB.Lng + CC.Lng) / 3;
         }
 
-        private double SA(LatLngModel AA, LatLngModel BB, LatLngModel CC)
+        private double TriangleArea(LatLngModel AA, LatLngModel BB, LatLngModel CC)
         {
             return Math.Abs((AA.Lat - BB.Lat) * (AA.Lng + BB.Lng) + (BB.Lat - CC.Lat) * (BB.Lng + CC.Lng) + (CC.Lat - AA.Lat) * (CC.Lng + AA.Lng)) / 2;
         }
@@ -522,14 +523,14 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             double cx = 0, cy = 0, all_area = 0;
             for (int i = 1; i < list.Count - 1; i++)
             {
-                double _xag = XAG(list[0], list[i], list[i + 1]);
-                double _yag = YAG(list[0], list[i], list[i + 1]);
-                double sA = SA(list[0], list[i], list[i + 1]);
+                double centroidLat = TriangleCentroidLat(list[0], list[i], list[i + 1]);
+                double centroidLng = TriangleCentroidLng(list[0], list[i], list[i + 1]);
+                double area = TriangleArea(list[0], list[i], list[i + 1]);
 
-                cx = cx + _xag * sA;
-                cy = cy + _yag * sA;
+                cx = cx + centroidLat * area;
+                cy = cy + centroidLng * area;
 
-                all_area = all_area + sA;
+                all_area = all_area + area;
             }
             if (all_area != 0)
             {
@@ -590,13 +591,13 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                     }
                 }
 
-                opResult.Error = isInside ? 0 : 6;
+                opResult.Error = isInside ? GlobalError.NO_ERROR : GlobalError.Not_Inside_Polygon;
             }
             catch (System.Exception ex)
             {
                 Crashes.TrackError(ex);
 
-                opResult.Error = -1;
+                opResult.Error = GlobalError.Unknown;
             }
 
             return opResult;

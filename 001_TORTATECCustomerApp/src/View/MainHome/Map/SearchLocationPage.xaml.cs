@@ -4,6 +4,7 @@ using Rg.Plugins.Popup.Services;
 using Rg.Plugins.Popup.Pages;
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
+using TORTATEC.CustomerApp.Model.Enum;
 using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Utilities;
 using TORTATEC.CustomerApp.View.Popup;
@@ -47,11 +48,11 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
 
         private async void Check_Address()
         {
-            var test = await GlobalParameter.Instance.RestServices.VietMapGeocodePlace("12 Sample Street, Example Ward, District 3, Example City");
+            var vietMapModel = await GlobalParameter.Instance.RestServices.VietMapGeocodePlace("12 Sample Street, Example Ward, District 3, Example City");
 
             for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
             {
-                if (IsPointInPolygon(test.lat, test.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
+                if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
                 {
                     result = new ObservableCollection<string>()
                     {
@@ -196,13 +197,13 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                         isInside = !isInside;
                     }
                 }
-                result.Error = isInside == true ? 0 : 6;
+                result.Error = isInside == true ? GlobalError.NO_ERROR : GlobalError.Not_Inside_Polygon;
             }
             catch (Exception e)
             {
 
                 Crashes.TrackError(e);
-                result.Error = -1;
+                result.Error = GlobalError.Unknown;
             }
 
             return result;
@@ -216,7 +217,6 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             try
             {
                 listRegionOid.Clear();
-                OperationResult result = new OperationResult();
                 var vietMapModel = await GlobalParameter.Instance.RestServices.VietMapGeocodePlace(sfListView.SelectedItem.ToString());
                 if (GlobalParameter.Instance.ListMultiplePolygon.Count == 0)
                 {

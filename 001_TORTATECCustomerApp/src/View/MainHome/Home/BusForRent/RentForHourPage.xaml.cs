@@ -3,6 +3,7 @@ using Rg.Plugins.Popup.Services;
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
 using TORTATEC.CustomerApp.Model.API.OSRMAPI;
+using TORTATEC.CustomerApp.Model.Enum;
 using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Utilities;
 using TORTATEC.CustomerApp.View.MainHome.Map;
@@ -184,7 +185,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             {
                 ApiBookingTripModel bookingRequestModel = new ApiBookingTripModel
                 {
-                    ServiceType = 70,
+                    ServiceType = (int)OperationalSalesOrderServiceType.TaxiByHour,
                     PassengerInfo = new ApiPassengerModel
                     {
                         PassengerOid = GlobalParameter.Instance.UserProfile.Oid,
@@ -224,7 +225,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 int.TryParse(Minute, out int countMinute);
                 bookingRequestModel.Estimate = new TimeSpan(countHour, countMinute, 0);
                 OperationResult result = await GlobalParameter.Instance.RestServices.BookingTrip(bookingRequestModel);
-                if (result.Error == 301)
+                if (result.Error == ErrorCode.UnauthorizedError)
                 {
                     await PopupNavigation.Instance.PopAsync();
                     GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.PleaseLogInToContinue);
@@ -247,7 +248,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     await Application.Current.MainPage.Navigation.PushAsync(sendingRequestPage);
                     await PopupNavigation.Instance.PopAsync();
                 }
-                else if (result.Error == 130)
+                else if (result.Error == GlobalError.Trip_Not_Complete)
                 {
                     if (PopupNavigation.Instance.PopupStack.Count > 0)
                     {
@@ -259,7 +260,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 else
                 {
                     await PopupNavigation.Instance.PopAsync();
-                    if (result.Error == -1)
+                    if (result.Error == ErrorCode.ConnectionError)
                     {
                         GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Error, AppResource.ThereWasAnErrorTryingToConnectToTheServer + "\n" + result.Message);
                     }
@@ -379,8 +380,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             try
             {
                 TimeSpan time = end - start;
-                double result = time.Hours * 60;
-                double minutes = time.Minutes + result;
+                double minutes = time.Minutes + time.Hours * 60;
                 double seconds = time.Seconds + minutes * 60;
                 int currentSeconds = 0;
                 int i = 0;
@@ -425,9 +425,8 @@ namespace TORTATEC.CustomerApp.View.BusForRent
         private double Calculate_Price(List<ResponseItemPricePolicyItemByTimeModel> listPolicyByTime, DateTime start, DateTime end)
         {
             TimeSpan time = end - start;
-            bool flag = false;
-            double result = time.Hours * 60;
-            double minutes = time.Minutes + result;
+            bool firstBlockCharged = false;
+            double minutes = time.Minutes + time.Hours * 60;
             double price = 0;
             int minutesPassed = 0;
             while (minutes > 0)
@@ -438,13 +437,13 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     if (IsInRange(start.AddMinutes(minutesPassed).TimeOfDay, TimeSpan.Parse(listPolicyByTime[i].StartTime.ToString("HH:mm:ss")), TimeSpan.Parse(listPolicyByTime[i].EndTime.ToString("HH:mm:ss"))))
                     {
                         int index = 0;
-                        if (flag)
+                        if (firstBlockCharged)
                         {
                             index = 1;
                         }
                         else
                         {
-                            flag = true;
+                            firstBlockCharged = true;
                         }
                         for (int j = index; j < listPolicyByTime[i].Policy.Count; j++)
                         {

@@ -8,75 +8,73 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
 {
     public partial class PaymentForHourPage : ContentPage
     {
-        #region Nested type: dt
-
-        private sealed partial class dt
+        private sealed partial class BillingDetailTemplate
         {
             internal object LoadDataTemplate()
             {
-                var StackLayout3 = new StackLayout();
-                StackLayout3.Margin = new Thickness(0, 15);
+                var itemLayout = new StackLayout();
+                itemLayout.Margin = new Thickness(0, 15);
 
-                var StackLayout = new StackLayout();
-                StackLayout.Orientation = StackOrientation.Horizontal;
+                var timeLayout = new StackLayout();
+                timeLayout.Orientation = StackOrientation.Horizontal;
 
-                var Label = CreateLabel("lightLabel");
-                Label.SetBinding(Label.TextProperty, new Binding("DisplayOrder"));
-                StackLayout.Children.Add(Label);
+                var orderLabel = CreateLabel("lightLabel");
+                orderLabel.SetBinding(Label.TextProperty, new Binding("DisplayOrder"));
+                timeLayout.Children.Add(orderLabel);
 
-                var Label1 = CreateLabel("lightLabel");
-                Label1.Text = ". ";
-                StackLayout.Children.Add(Label1);
+                var separatorLabel = CreateLabel("lightLabel");
+                separatorLabel.Text = ". ";
+                timeLayout.Children.Add(separatorLabel);
 
-                var Label2 = CreateLabel("lightLabel");
-                Label2.SetBinding(Label.TextProperty, Translate("From"));
-                StackLayout.Children.Add(Label2);
+                var fromLabel = CreateLabel("lightLabel");
+                fromLabel.SetBinding(Label.TextProperty, Translate("From"));
+                timeLayout.Children.Add(fromLabel);
 
-                var Label3 = CreateLabel("lightLabel");
-                Label3.SetBinding(Label.TextProperty, new Binding("StartedOn", stringFormat: "{0:HH:mm:ss}"));
-                StackLayout.Children.Add(Label3);
+                var startedOnLabel = CreateLabel("lightLabel");
+                startedOnLabel.SetBinding(Label.TextProperty, new Binding("StartedOn", stringFormat: "{0:HH:mm:ss}"));
+                timeLayout.Children.Add(startedOnLabel);
 
-                var Label4 = CreateLabel("lightLabel");
-                Label4.SetBinding(Label.TextProperty, Translate("To"));
-                StackLayout.Children.Add(Label4);
+                var toLabel = CreateLabel("lightLabel");
+                toLabel.SetBinding(Label.TextProperty, Translate("To"));
+                timeLayout.Children.Add(toLabel);
 
-                var Label5 = CreateLabel("lightLabel");
-                Label5.SetBinding(Label.TextProperty, new Binding("EndedOn", stringFormat: "{0:HH:mm:ss}"));
-                StackLayout.Children.Add(Label5);
+                var endedOnLabel = CreateLabel("lightLabel");
+                endedOnLabel.SetBinding(Label.TextProperty, new Binding("EndedOn", stringFormat: "{0:HH:mm:ss}"));
+                timeLayout.Children.Add(endedOnLabel);
 
-                StackLayout3.Children.Add(StackLayout);
+                itemLayout.Children.Add(timeLayout);
 
-                var StackLayout2 = new StackLayout();
-                StackLayout2.Orientation = StackOrientation.Horizontal;
+                var totalLayout = new StackLayout();
+                totalLayout.Orientation = StackOrientation.Horizontal;
 
-                var Label6 = new Label();
-                Label6.SetDynamicResource(VisualElement.StyleProperty, "regularLabel");
-                Label6.HorizontalOptions = LayoutOptions.Start;
-                Label6.Margin = new Thickness(10, 0, 0, 0);
+                var durationLabel = new Label();
+                durationLabel.SetDynamicResource(VisualElement.StyleProperty, "regularLabel");
+                durationLabel.HorizontalOptions = LayoutOptions.Start;
+                durationLabel.Margin = new Thickness(10, 0, 0, 0);
 
-                var FormattedString = new FormattedString();
-                FormattedString.Spans.Add(CreateBoundSpan(new Binding("Duration", stringFormat: "{0:hh}")));
-                FormattedString.Spans.Add(new Span { Text = " " });
-                FormattedString.Spans.Add(CreateBoundSpan(Translate("hour")));
-                FormattedString.Spans.Add(new Span { Text = " " });
-                FormattedString.Spans.Add(CreateBoundSpan(new Binding("Duration", stringFormat: "{0:mm}")));
-                FormattedString.Spans.Add(new Span { Text = " " });
-                FormattedString.Spans.Add(CreateBoundSpan(Translate("minute")));
-                FormattedString.Spans.Add(new Span { Text = " " });
-                FormattedString.Spans.Add(CreateBoundSpan(new Binding("Duration", stringFormat: "{0:ss}")));
-                FormattedString.Spans.Add(new Span { Text = " " });
-                FormattedString.Spans.Add(CreateBoundSpan(Translate("second")));
-                Label6.FormattedText = FormattedString;
-                StackLayout2.Children.Add(Label6);
+                var durationText = new FormattedString();
+                durationText.Spans.Add(CreateBoundSpan(new Binding("Duration", stringFormat: "{0:hh}")));
+                durationText.Spans.Add(new Span { Text = " " });
+                durationText.Spans.Add(CreateBoundSpan(Translate("hour")));
+                durationText.Spans.Add(new Span { Text = " " });
+                durationText.Spans.Add(CreateBoundSpan(new Binding("Duration", stringFormat: "{0:mm}")));
+                durationText.Spans.Add(new Span { Text = " " });
+                durationText.Spans.Add(CreateBoundSpan(Translate("minute")));
+                durationText.Spans.Add(new Span { Text = " " });
+                durationText.Spans.Add(CreateBoundSpan(new Binding("Duration", stringFormat: "{0:ss}")));
+                durationText.Spans.Add(new Span { Text = " " });
+                durationText.Spans.Add(CreateBoundSpan(Translate("second")));
+                durationLabel.FormattedText = durationText;
+                totalLayout.Children.Add(durationLabel);
 
-                var Label7 = new Label();
-                Label7.SetBinding(Label.TextProperty, new Binding("ItemTotal", stringFormat: "{0:N0} VNĐ"));
-                Label7.SetDynamicResource(VisualElement.StyleProperty, "regularLabel");
-                Label7.HorizontalOptions = LayoutOptions.EndAndExpand;
-                StackLayout2.Children.Add(Label7);
+                var itemTotalLabel = new Label();
+                itemTotalLabel.SetBinding(Label.TextProperty, new Binding("ItemTotal", stringFormat: "{0:N0} VNĐ"));
+                itemTotalLabel.SetDynamicResource(VisualElement.StyleProperty, "regularLabel");
+                itemTotalLabel.HorizontalOptions = LayoutOptions.EndAndExpand;
+                totalLayout.Children.Add(itemTotalLabel);
 
-                StackLayout3.Children.Add(StackLayout2);
-                return StackLayout3;
+                itemLayout.Children.Add(totalLayout);
+                return itemLayout;
             }
 
             private static Label CreateLabel(string styleKey)
@@ -101,7 +99,5 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
                 return extension.ProvideValue(null);
             }
         }
-
-        #endregion
     }
 }

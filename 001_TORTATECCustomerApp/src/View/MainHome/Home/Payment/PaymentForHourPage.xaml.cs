@@ -11,7 +11,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
         public PaymentForHourPage()
         {
             InitializeComponent();
-            BindableLayout.SetItemTemplate(billingDetail, new DataTemplate(new dt().LoadDataTemplate));
+            BindableLayout.SetItemTemplate(billingDetail, new DataTemplate(new BillingDetailTemplate().LoadDataTemplate));
             MessagingCenter.Instance.Send<string>(string.Empty, "ProfileUpdated");
         }
 

@@ -6,7 +6,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
 {
     public partial class HistoryPaymentByHourPage : ContentPage
     {
-        private sealed partial class dp
+        private sealed partial class BillingDetailTemplate
         {
             internal object LoadDataTemplate()
             {

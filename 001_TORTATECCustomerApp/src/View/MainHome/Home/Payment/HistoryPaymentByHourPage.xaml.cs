@@ -16,7 +16,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
         public HistoryPaymentByHourPage()
         {
             InitializeComponent();
-            BindableLayout.SetItemTemplate(billingDetail, new DataTemplate(new dp().LoadDataTemplate));
+            BindableLayout.SetItemTemplate(billingDetail, new DataTemplate(new BillingDetailTemplate().LoadDataTemplate));
             if (!string.IsNullOrEmpty(viewModel.QRCodeData))
             {
                 detail.IsVisible = true;

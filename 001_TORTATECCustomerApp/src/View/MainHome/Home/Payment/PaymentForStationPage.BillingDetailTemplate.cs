@@ -6,9 +6,9 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
 {
     public partial class PaymentForStationPage : global::Xamarin.Forms.ContentPage
     {
-        private sealed partial class du
+        private sealed partial class StopTemplate
         {
-            internal sealed partial class dv
+            internal sealed partial class BillingDetailTemplate
             {
                 internal object[] parentValues;
 

@@ -189,7 +189,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
 
                 var detailList = new StackLayout();
                 detailList.SetBinding(BindableLayout.ItemsSourceProperty, "ItemBillingDetailModels");
-                BindableLayout.SetItemTemplate(detailList, new DataTemplate(new du.dv().LoadDataTemplate));
+                BindableLayout.SetItemTemplate(detailList, new DataTemplate(new BillingDetailTemplate().LoadDataTemplate));
 
                 var detailContent = new StackLayout();
                 detailContent.Children.Add(detailList);

@@ -90,7 +90,7 @@ namespace TORTATEC.CustomerApp.View.MainHome
 			Grid.SetColumn(titleLabel, 1);
 			var titleText = new TranslateExtension();
 			titleText.Text = "History";
-			titleLabel.SetBinding(Label.TextProperty, ((IMarkupExtension<BindingBase>)titleText).ProvideValue(null));
+			titleLabel.SetBinding(Label.TextProperty, titleText.ProvideValue(null));
 			titleLabel.HorizontalOptions = LayoutOptions.Fill;
 			titleLabel.VerticalOptions = LayoutOptions.Center;
 			titleLabel.TextColor = Color.White;

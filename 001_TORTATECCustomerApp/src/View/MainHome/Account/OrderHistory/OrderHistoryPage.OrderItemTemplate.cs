@@ -116,7 +116,7 @@ namespace TORTATEC.CustomerApp.View.MainHome
 
             private static BindingBase Translate(string key)
             {
-                return ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null);
+                return new TranslateExtension { Text = key }.ProvideValue(null);
             }
 
             private static Label CreateLabel(string styleKey)

@@ -94,7 +94,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
             private static BindingBase Translate(string text)
             {
                 var translateExtension = new TranslateExtension { Text = text };
-                return ((IMarkupExtension<BindingBase>)translateExtension).ProvideValue(null);
+                return translateExtension.ProvideValue(null);
             }
         }
     }

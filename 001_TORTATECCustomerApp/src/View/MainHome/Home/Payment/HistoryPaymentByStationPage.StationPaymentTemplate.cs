@@ -165,7 +165,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
         private static BindingBase Translate(string key)
         {
             var extension = new TranslateExtension { Text = key };
-            return ((IMarkupExtension<BindingBase>)extension).ProvideValue(null);
+            return extension.ProvideValue(null);
         }
 
         private static Span CreateTranslatedSpan(string key)

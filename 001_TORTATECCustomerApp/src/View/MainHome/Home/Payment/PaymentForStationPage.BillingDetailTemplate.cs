@@ -105,7 +105,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
                 {
                     var span = new Span();
                     var translate = new TranslateExtension { Text = text };
-                    span.SetBinding(Span.TextProperty, ((IMarkupExtension<BindingBase>)translate).ProvideValue(null));
+                    span.SetBinding(Span.TextProperty, translate.ProvideValue(null));
                     return span;
                 }
             }

@@ -209,7 +209,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
 
             private static BindingBase Translate(string text)
             {
-                return ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = text }).ProvideValue(null);
+                return new TranslateExtension { Text = text }.ProvideValue(null);
             }
 
             private static Span TranslatedSpan(string text)

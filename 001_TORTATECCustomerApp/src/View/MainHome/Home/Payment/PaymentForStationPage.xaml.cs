@@ -25,7 +25,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
 
         void BackButton_Clicked(System.Object sender, System.EventArgs e)
         {
-            ((NavigableElement)Application.Current.MainPage).Navigation.PopToRootAsync();
+            Application.Current.MainPage.Navigation.PopToRootAsync();
         }
 
         private void DropDown_Clicked(object sender, EventArgs e)

@@ -107,8 +107,7 @@ namespace TORTATEC.CustomerApp.View.MainHome
 			collectionView.SelectionChanged += Detail_Clicked;
 
 			var orderTemplate = new DataTemplate();
-			var templateLoader = new OrderItemTemplate(this);
-			((IDataTemplate)orderTemplate).LoadTemplate = templateLoader.LoadDataTemplate;
+			((IDataTemplate)orderTemplate).LoadTemplate = new OrderItemTemplate(this).LoadDataTemplate;
 			collectionView.ItemTemplate = orderTemplate;
 			informationForm.Children.Add(collectionView);
 

@@ -19,11 +19,6 @@ namespace TORTATEC.CustomerApp.View.MainHome.Account.MyTicket
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BuggyTicketPage : ContentPage
     {
-
-        #region Binding Properties
-
-        #endregion
-
         public BuggyTicketPage()
         {
             InitializeComponent();

@@ -22,7 +22,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Account.Personal.DeleteAccount
             Application.Current.MainPage.Navigation.PopAsync();
         }
 
-        private async void ConfirmChange(object sender, EventArgs e)
+        private async void ConfirmDelete(object sender, EventArgs e)
         {
             try
             {

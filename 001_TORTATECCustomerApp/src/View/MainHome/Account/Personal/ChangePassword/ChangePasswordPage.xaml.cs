@@ -24,7 +24,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Account.Personal.ChangePassword
         {
             try
             {
-                var Update = new ApiPassword
+                var apiPassword = new ApiPassword
                 {
                     OldPassword = viewModel.OldPassword,
                     NewPassword = viewModel.NewPassword,
@@ -32,7 +32,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Account.Personal.ChangePassword
                 };
                 if ((Old_PassNotice.TextColor != Color.Red) && (New_PassNotice.TextColor != Color.Red) && (Conf_PassNotice.TextColor != Color.Red))
                 {
-                    var result = await viewModel.ChangePasswordWithoutOTP(Update);
+                    var result = await viewModel.ChangePasswordWithoutOTP(apiPassword);
 
                     if (result.Error == 0)
                     {

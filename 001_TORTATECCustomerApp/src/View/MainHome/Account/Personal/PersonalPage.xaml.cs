@@ -52,7 +52,7 @@ namespace TORTATEC.CustomerApp.View.MainHome
                     return;
                 }
                 OperationResult result = await viewModel.UploadAvatarProfile(photo.FullPath, photo.FileName);
-                if (result.Error == 0)
+                if (result.Error == ErrorCode.NoError)
                 {
                     GlobalParameter.Instance.UserProfile.AvatarURL = (result.DataSample as ApiResult).Data.ToString();
                     viewModel.UserAvatar = GlobalParameter.Instance.UserProfile.AvatarURL;
@@ -91,7 +91,7 @@ namespace TORTATEC.CustomerApp.View.MainHome
                     ContactAddress = viewModel.Address,
                     AvatarURL = GlobalParameter.Instance.UserProfile.AvatarURL,
                 });
-                if (result.Error == 0)
+                if (result.Error == ErrorCode.NoError)
                 {
                     SaveUser();
                     MessagingCenter.Instance.Send(string.Empty, "ProfileUpdated");

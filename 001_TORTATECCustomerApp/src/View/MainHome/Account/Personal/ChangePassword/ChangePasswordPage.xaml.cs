@@ -34,7 +34,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Account.Personal.ChangePassword
                 {
                     var result = await viewModel.ChangePasswordWithoutOTP(apiPassword);
 
-                    if (result.Error == 0)
+                    if (result.Error == ErrorCode.NoError)
                     {
                         GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.PasswordChangedSuccessfully + "!");
                         await Application.Current.MainPage.Navigation.PopAsync();

@@ -29,7 +29,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Account.Personal.DeleteAccount
                 if(PassNotice.TextColor != Color.Red)
                 {
                     OperationResult result = await viewModel.DeleteMe(viewModel.Password);
-                    if (result.Error == 0)
+                    if (result.Error == ErrorCode.NoError)
                     {
                         await PopupNavigation.Instance.PushAsync(new LoadingPopup());
 

@@ -6,9 +6,9 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
 {
     public partial class PaymentForStationPage : global::Xamarin.Forms.ContentPage
     {
-        private sealed partial class du
+        private sealed partial class StopTemplate
         {
-            internal sealed partial class dv
+            internal sealed partial class BillingDetailTemplate
             {
                 internal object[] parentValues;
 
@@ -105,7 +105,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Home.Payment
                 {
                     var span = new Span();
                     var translate = new TranslateExtension { Text = text };
-                    span.SetBinding(Span.TextProperty, ((IMarkupExtension<BindingBase>)translate).ProvideValue(null));
+                    span.SetBinding(Span.TextProperty, translate.ProvideValue(null));
                     return span;
                 }
             }

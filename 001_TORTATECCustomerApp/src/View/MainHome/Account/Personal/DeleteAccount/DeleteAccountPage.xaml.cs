@@ -22,14 +22,14 @@ namespace TORTATEC.CustomerApp.View.MainHome.Account.Personal.DeleteAccount
             Application.Current.MainPage.Navigation.PopAsync();
         }
 
-        private async void ConfirmChange(object sender, EventArgs e)
+        private async void ConfirmDelete(object sender, EventArgs e)
         {
             try
             {
                 if(PassNotice.TextColor != Color.Red)
                 {
                     OperationResult result = await viewModel.DeleteMe(viewModel.Password);
-                    if (result.Error == 0)
+                    if (result.Error == ErrorCode.NoError)
                     {
                         await PopupNavigation.Instance.PushAsync(new LoadingPopup());
 

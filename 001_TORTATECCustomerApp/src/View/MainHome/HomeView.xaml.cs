@@ -101,18 +101,18 @@ namespace TORTATEC.CustomerApp.View.MainHome
                 {
                     //Get station
                     var locationResult = await GlobalParameter.Instance.LocalServices.GetCurrentLocation();
-                    if (locationResult.Error == 0)
+                    if (locationResult.Error == ErrorCode.NoError)
                     {
                         Xamarin.Essentials.Location location = locationResult.DataSample as Xamarin.Essentials.Location;
 
                         var stationResult = await GlobalParameter.Instance.RestServices.GetNearbyStations(location.Latitude, location.Longitude);
-                        if (stationResult.Error == 301)
+                        if (stationResult.Error == ErrorCode.UnauthorizedError)
                         {
                             await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
                             GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.PleaseLogInToContinue);
                             return;
                         }
-                        else if (stationResult.Error == 0)
+                        else if (stationResult.Error == ErrorCode.NoError)
                         {
                             var stations = (stationResult.DataSample as NearlyStationModelListApiResultModel).Data;
                             if (stations != null && stations.Count > 0)
@@ -316,13 +316,13 @@ namespace TORTATEC.CustomerApp.View.MainHome
                     if (GlobalParameter.Instance.CurrentService.TripBilling == null)
                     {
                         var result = await GlobalParameter.Instance.RestServices.GetTripBilling(GlobalParameter.Instance.CurrentService.ServiceOid);
-                        if (result.Error == 301)
+                        if (result.Error == ErrorCode.UnauthorizedError)
                         {
                             await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
                             GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.PleaseLogInToContinue);
                             return;
                         }
-                        else if (result.Error == 0)
+                        else if (result.Error == ErrorCode.NoError)
                         {
                             var info = JsonConvert.DeserializeObject<BillingInfoSalesOrderModelApiResultModel>(result.DataSample.ToString());
                             if (info != null)

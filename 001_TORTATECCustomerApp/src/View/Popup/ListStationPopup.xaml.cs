@@ -30,7 +30,7 @@ namespace TORTATEC.CustomerApp.View.Popup
             try
             {
                 var resultTripInfo = await GlobalParameter.Instance.RestServices.GetCurrentTripInfor();
-                if(resultTripInfo.Error == 0)
+                if(resultTripInfo.Error == ErrorCode.NoError)
                 {
                     var tripInfo = JsonConvert.DeserializeObject<ApiCurrentTripInfor>(resultTripInfo.DataSample.ToString());
                     StopList = new Collection<LocationApiModel>(tripInfo.Locations);

@@ -38,7 +38,7 @@ namespace TORTATEC.CustomerApp.View.BusRoutes
             {
                 #region Get Current Location
                 var oResult = await GlobalParameter.Instance.LocalServices.GetCurrentLocation();
-                if (oResult.Error == 0)
+                if (oResult.Error == ErrorCode.NoError)
                 {
                     var Location = oResult.DataSample as Xamarin.Essentials.Location;
                     GlobalParameter.Instance.UserProfile.CurrentPosition = new Xamarin.Forms.GoogleMaps.Position(Location.Latitude, Location.Longitude);

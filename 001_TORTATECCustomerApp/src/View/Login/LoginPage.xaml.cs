@@ -1,6 +1,7 @@
 using Microsoft.AppCenter.Crashes;
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
+using TORTATEC.CustomerApp.Model.Enum;
 using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Utilities;
 using System;
@@ -57,7 +58,7 @@ namespace TORTATEC.CustomerApp.View.Login
             viewModel.WaitForOtp = true;
             viewModel.OtpButtonTitle = AppResource.Confirm;
             OperationResult setting = await viewModel.GetSettingInfo();
-            int seconds = setting.Error == 0 ? (setting.DataSample as ResponseSettingInfo).OTPDuration : 0;
+            int seconds = setting.Error == ErrorCode.NoError ? (setting.DataSample as ResponseSettingInfo).OTPDuration : 0;
             viewModel.CountDown = seconds + " " + AppResource.second;
             Device.StartTimer(TimeSpan.FromSeconds(1), () =>
             {
@@ -85,7 +86,7 @@ namespace TORTATEC.CustomerApp.View.Login
                     return;
                 }
                 OperationResult result = await viewModel.Login(viewModel.PhoneNumber, viewModel.Password);
-                if (result.Error == 0)
+                if (result.Error == ErrorCode.NoError)
                 {
                     GlobalParameter.Instance.IsLogin = true;
                     MessagingCenter.Instance.Send(string.Empty, "UserLoggedIn");
@@ -93,8 +94,8 @@ namespace TORTATEC.CustomerApp.View.Login
                 }
                 else
                 {
-                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, result.Error == 1 ? AppResource.AccountNotExists
-                        : result.Error == 2 ? AppResource.PleaseUseTheForgotPasswordFunction : AppResource.ThereWasAnUnknownErrorWhileLoggingIn);
+                    GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, result.Error == GlobalError.Phone_Number_Not_Exist ? AppResource.AccountNotExists
+                        : result.Error == GlobalError.Incorrect_Password ? AppResource.PleaseUseTheForgotPasswordFunction : AppResource.ThereWasAnUnknownErrorWhileLoggingIn);
                 }
             }
             catch (Exception ex)
@@ -110,7 +111,7 @@ namespace TORTATEC.CustomerApp.View.Login
                 return;
             }
             OperationResult result = await viewModel.Register(viewModel.Register_FullName, viewModel.Register_PhoneNumber, viewModel.Register_Mail, viewModel.Register_Password, viewModel.Register_ConfirmPassword);
-            if (result.Error == 0)
+            if (result.Error == ErrorCode.NoError)
             {
                 ShowForm(otpForm);
                 StartCountDown();
@@ -126,15 +127,15 @@ namespace TORTATEC.CustomerApp.View.Login
             if (!viewModel.WaitForOtp)
             {
                 OperationResult resent = await viewModel.Register(viewModel.Register_FullName, viewModel.Register_PhoneNumber, viewModel.Register_Mail, viewModel.Register_Password, viewModel.Register_ConfirmPassword);
-                GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, resent.Error == 0 ? AppResource.OTPCodeHasBeenSentAgain : resent.Message);
-                if (resent.Error == 0)
+                GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, resent.Error == ErrorCode.NoError ? AppResource.OTPCodeHasBeenSentAgain : resent.Message);
+                if (resent.Error == ErrorCode.NoError)
                 {
                     StartCountDown();
                 }
                 return;
             }
             OperationResult result = await viewModel.ConfirmRegisterOTP(viewModel.Register_PhoneNumber, viewModel.OTP);
-            if (result.Error == 0)
+            if (result.Error == ErrorCode.NoError)
             {
                 viewModel.WaitForOtp = false;
                 viewModel.PhoneNumber = viewModel.Register_PhoneNumber;
@@ -154,17 +155,17 @@ namespace TORTATEC.CustomerApp.View.Login
                 return;
             }
             OperationResult result = await viewModel.ForgotPassword(viewModel.LoginPhoneNum);
-            GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, result.Error == 0 ? AppResource.SentMessageToResetPassword : result.Message);
+            GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, result.Error == ErrorCode.NoError ? AppResource.SentMessageToResetPassword : result.Message);
         }
 
         private async void CreatePassword_Clicked(object sender, EventArgs e)
         {
             OperationResult result = await viewModel.ConfirmForgotPasswordOTP(viewModel.LoginPhoneNum, viewModel.OTPRePass);
-            if (result.Error == 0)
+            if (result.Error == ErrorCode.NoError)
             {
                 result = await viewModel.CreatePassword(viewModel.LoginPhoneNum, viewModel.OTPRePass, viewModel.NewPass, viewModel.ConfirmNewPass);
             }
-            if (result.Error == 0)
+            if (result.Error == ErrorCode.NoError)
             {
                 viewModel.PhoneNumber = viewModel.LoginPhoneNum;
                 ShowForm(loginForm);

@@ -383,10 +383,10 @@ namespace TORTATEC.CustomerApp.View.MainHome
 
                         if (destination.Latitude != 0 && destination.Longitude != 0)
                         {
-                            var googleResult = await GlobalParameter.Instance.RestServices.GetVietMapRouteDirection(origin, destination);
-                            if (googleResult.DataSample != null)
+                            var routeResult = await GlobalParameter.Instance.RestServices.GetVietMapRouteDirection(origin, destination);
+                            if (routeResult.DataSample != null)
                             {
-                                GlobalParameter.Instance.CurrentService.Data.GeometryEncode = googleResult.DataSample.ToString();
+                                GlobalParameter.Instance.CurrentService.Data.GeometryEncode = routeResult.DataSample.ToString();
                             }
                         }
                     }

@@ -331,7 +331,7 @@ namespace TORTATEC.CustomerApp.View.MainHome
 
             var servicesStack = new StackLayout
             {
-                Children = { Tile(routesLabel, BusRoutes_Tapped), Tile(carLabel, CarService_Tapped), Tile(tourLabel, NotDestruction_Tapped) }
+                Children = { Tile(routesLabel, BusRoutes_Tapped), Tile(carLabel, CarService_Tapped), Tile(tourLabel, TourTrip_Tapped) }
             };
 
             // news

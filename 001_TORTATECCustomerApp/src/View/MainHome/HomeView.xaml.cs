@@ -460,7 +460,7 @@ namespace TORTATEC.CustomerApp.View.MainHome
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
         }
 
-        private void NotDestruction_Tapped(object sender, EventArgs e)
+        private void TourTrip_Tapped(object sender, EventArgs e)
         {
             GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, "Sắp ra mắt");
         }

@@ -125,7 +125,7 @@ namespace TORTATEC.CustomerApp.View.MainHome
             avatarTap.Tapped += FrameAvatar_Tapped;
             avatar.GestureRecognizers.Add(avatarTap);
 
-            var loginIndicator = new SfBorder
+            var connectionIndicator = new SfBorder
             {
                 HeightRequest = 15,
                 WidthRequest = 15,
@@ -135,12 +135,12 @@ namespace TORTATEC.CustomerApp.View.MainHome
                 BorderColor = Color.White,
                 Margin = new Thickness(0, 0, 0, 3)
             };
-            loginIndicator.SetBinding(VisualElement.IsVisibleProperty, "IsUserLogin");
-            loginIndicator.SetBinding(SfBorder.BackgroundColorProperty, "IndicatorColor");
+            connectionIndicator.SetBinding(VisualElement.IsVisibleProperty, "IsUserLogin");
+            connectionIndicator.SetBinding(SfBorder.BackgroundColorProperty, "IndicatorColor");
 
             var avatarGrid = new Grid
             {
-                Children = { avatar, loginIndicator }
+                Children = { avatar, connectionIndicator }
             };
             Grid.SetColumn(avatarGrid, 3);
 

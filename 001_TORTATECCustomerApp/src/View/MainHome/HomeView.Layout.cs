@@ -531,7 +531,7 @@ namespace TORTATEC.CustomerApp.View.MainHome
 
         private static BindingBase Translate(string key)
         {
-            return ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null);
+            return new TranslateExtension { Text = key }.ProvideValue(null);
         }
         #endregion
     }

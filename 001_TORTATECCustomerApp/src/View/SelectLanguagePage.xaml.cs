@@ -9,9 +9,6 @@ namespace TORTATEC.CustomerApp.View
 	[XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SelectLanguagePage : ContentPage
     {
-        #region FIELD
-        #endregion
-
         #region INITIAL
         public SelectLanguagePage()
         {

@@ -1,5 +1,5 @@
-// The app's ApiRoute: every address RestService, SignalRService and MapPage use, built from one base address.
-// The back end, its SignalR hub and the map services (VietMap, Google, OSRM) are all served by stubs/Server.
+// Every address RestService, SignalRService and MapPage use, built from one base address:
+// the back end, its SignalR hub and the map services (VietMap, Google, OSRM) all sit under it.
 using System;
 
 namespace TORTATEC.CustomerApp.Utilities

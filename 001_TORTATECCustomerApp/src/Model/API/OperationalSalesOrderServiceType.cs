@@ -1,6 +1,6 @@
 namespace TORTATEC.CustomerApp.Model.API
 {
-    // Server service type of a sales order; 70 is what RentForHourPage books with, 71 is chosen.
+    // Server service type of a sales order: by the hour (RentForHourPage) or by pickup points (RentBusForStation).
     public enum OperationalSalesOrderServiceType
     {
         TaxiByHour = 70,

@@ -220,7 +220,7 @@ namespace TORTATEC.CustomerApp.ViewModel
         public async Task<OperationResult> GetSettingInfo()
         {
             OperationResult result = new OperationResult();
-            result.Error = -1;
+            result.Error = GlobalError.Unknown;
 
             try
             {
@@ -260,7 +260,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                             result.Error = 302;
                             break;
                         default:
-                            result.Error = -1;
+                            result.Error = GlobalError.Unknown;
                             break;
                     }
                     return result;
@@ -292,7 +292,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                     }
                     else
                     {
-                        result.Error = -1;
+                        result.Error = GlobalError.Unknown;
                         result.Message = AppResource.UnknownError;
                     }
                 }
@@ -305,7 +305,7 @@ namespace TORTATEC.CustomerApp.ViewModel
             catch (Exception e)
             {
                 Crashes.TrackError(e);
-                result.Error = -1;
+                result.Error = GlobalError.Unknown;
                 result.Message = AppResource.UnknownError;
             }
 
@@ -318,7 +318,7 @@ namespace TORTATEC.CustomerApp.ViewModel
 
             try
             {
-                resultCode.Error = -1;
+                resultCode.Error = GlobalError.Unknown;
 
                 if (!string.IsNullOrEmpty(fullName) && !string.IsNullOrEmpty(loginPhoneNumber) &&
                         !string.IsNullOrEmpty(contactEmail) && !string.IsNullOrEmpty(password) &&
@@ -352,7 +352,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                             resultCode.Message = AppResource.PasswordNotMatch;
                             return resultCode;
                         default:
-                            resultCode.Error = -1;
+                            resultCode.Error = GlobalError.Unknown;
                             resultCode.Message = result.Message;
                             return resultCode;
                     }
@@ -366,7 +366,7 @@ namespace TORTATEC.CustomerApp.ViewModel
             catch (Exception e)
             {
                 Crashes.TrackError(e);
-                resultCode.Error = -1;
+                resultCode.Error = GlobalError.Unknown;
                 resultCode.Message = AppResource.UnknownError;
             }
 
@@ -379,7 +379,7 @@ namespace TORTATEC.CustomerApp.ViewModel
 
             try
             {
-                resultCode.Error = -1;
+                resultCode.Error = GlobalError.Unknown;
 
                 if (!string.IsNullOrEmpty(loginPhoneNumber) && !string.IsNullOrEmpty(otp))
                 {
@@ -410,7 +410,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                             resultCode.Message = AppResource.WrongOTP;
                             return resultCode;
                         default:
-                            resultCode.Error = -1;
+                            resultCode.Error = GlobalError.Unknown;
                             resultCode.Message = requestConfirmRegisterOTPResult.Message;
                             return resultCode;
                     }
@@ -425,7 +425,7 @@ namespace TORTATEC.CustomerApp.ViewModel
             catch (Exception e)
             {
                 Crashes.TrackError(e);
-                resultCode.Error = -1;
+                resultCode.Error = GlobalError.Unknown;
                 resultCode.Message = AppResource.UnknownError;
             }
 
@@ -438,7 +438,7 @@ namespace TORTATEC.CustomerApp.ViewModel
 
             try
             {
-                resultCode.Error = -1;
+                resultCode.Error = GlobalError.Unknown;
                 if (!string.IsNullOrEmpty(loginPhoneNum))
                 {
                     var request = new ApiRequestForgotPassword()
@@ -467,7 +467,7 @@ namespace TORTATEC.CustomerApp.ViewModel
             catch (Exception e)
             {
                 Crashes.TrackError(e);
-                resultCode.Error = -1;
+                resultCode.Error = GlobalError.Unknown;
                 resultCode.Message = AppResource.UnknownError;
             }
 
@@ -480,7 +480,7 @@ namespace TORTATEC.CustomerApp.ViewModel
 
             try
             {
-                resultCode.Error = -1;
+                resultCode.Error = GlobalError.Unknown;
 
                 if (!string.IsNullOrEmpty(loginPhoneNum) && !string.IsNullOrEmpty(otp))
                 {
@@ -512,7 +512,7 @@ namespace TORTATEC.CustomerApp.ViewModel
                             resultCode.Message = AppResource.WrongOTP;
                             return resultCode;
                         default:
-                            resultCode.Error = -1;
+                            resultCode.Error = GlobalError.Unknown;
                             resultCode.Message = resultOperation.Message;
                             return resultCode;
                     }
@@ -527,7 +527,7 @@ namespace TORTATEC.CustomerApp.ViewModel
             catch (Exception e)
             {
                 Crashes.TrackError(e);
-                resultCode.Error = -1;
+                resultCode.Error = GlobalError.Unknown;
                 resultCode.Message = AppResource.UnknownError;
             }
 
@@ -540,7 +540,7 @@ namespace TORTATEC.CustomerApp.ViewModel
 
             try
             {
-                resultCode.Error = -1;
+                resultCode.Error = GlobalError.Unknown;
 
                 if (!string.IsNullOrEmpty(loginPhoneNum) && !string.IsNullOrEmpty(otp) && !string.IsNullOrEmpty(newPass) && !string.IsNullOrEmpty(confNewPassword))
                 {
@@ -576,7 +576,7 @@ namespace TORTATEC.CustomerApp.ViewModel
             catch (Exception e)
             {
                 Crashes.TrackError(e);
-                resultCode.Error = -1;
+                resultCode.Error = GlobalError.Unknown;
                 resultCode.Message = AppResource.UnknownError;
             }
 

@@ -34,7 +34,7 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome
                         if (!string.IsNullOrEmpty(GlobalParameter.Instance.SignalRServices.ConnectionHub.ConnectionId))
                         {
                             var result = await GlobalParameter.Instance.RestServices.UpdateSignalRConnectionID(GlobalParameter.Instance.SignalRServices.ConnectionHub.ConnectionId);
-                            if (result.Error == 0)
+                            if (result.Error == ErrorCode.NoError)
                             {
                                 MainPage.SignalRStateChanged?.Invoke("Connected", new EventArgs());
                             }
@@ -43,7 +43,7 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome
                         {
                             await GlobalParameter.Instance.SignalRServices.ConnectionHub.StartAsync();
                             var result = await GlobalParameter.Instance.RestServices.UpdateSignalRConnectionID(GlobalParameter.Instance.SignalRServices.ConnectionHub.ConnectionId);
-                            if (result.Error == 0)
+                            if (result.Error == ErrorCode.NoError)
                             {
                                 MainPage.SignalRStateChanged?.Invoke("Connected", new EventArgs());
                             }
@@ -93,7 +93,7 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome
                 try
                 {
                     var result = await GlobalParameter.Instance.RestServices.MyScore();
-                    if (result.Error == 0)
+                    if (result.Error == ErrorCode.NoError)
                     {
                         if (result.DataSample != null)
                         {

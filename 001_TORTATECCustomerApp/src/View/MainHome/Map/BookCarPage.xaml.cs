@@ -73,7 +73,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                     return;
                 Guid.TryParse(GlobalParameter.Instance.CurrentService.ServiceOid, out Guid tripOid);
                 OperationResult result = await GlobalParameter.Instance.RestServices.CancelTrip(tripOid, AppResource.CancelOrder);
-                if (result.Error == 0)
+                if (result.Error == ErrorCode.NoError)
                 {
                     GlobalParameter.Instance.LocalServices.ResetUserService();
                     await Application.Current.MainPage.Navigation.PopToRootAsync();

@@ -172,7 +172,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                             {
                                 isDistanceCoordinates = true;
                             }
-                            if (opResult.Error == 0)
+                            if (opResult.Error == ErrorCode.NoError)
                             {
                                 ApiVietMapAutoCompleteClass Place = await GlobalParameter.Instance.RestServices.VietMapReverse(mapPosition.Lat.ToString(),mapPosition.Lng.ToString()) ?? new ApiVietMapAutoCompleteClass() { lat = mapPosition.Lat, lng = mapPosition.Lng, display = mapPlaces };
                                 
@@ -273,7 +273,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                 OperationResult opResult = IsPointInPolygon(mapPosition.Lat, mapPosition.Lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data);
                 if (opResult.Error != GlobalError.Not_Inside_Polygon)
                 {
-                    if (opResult.Error != 0)
+                    if (opResult.Error != ErrorCode.NoError)
                     {
                         // Remove loading screen
                         await PopupNavigation.Instance.PopAsync(true);
@@ -339,7 +339,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
             try
             {
                 OperationResult operationResult = await GlobalParameter.Instance.LocalServices.GetCurrentLocation();
-                if (operationResult.Error == 0)
+                if (operationResult.Error == ErrorCode.NoError)
                 {
                     var location = operationResult.DataSample as Location;
 
@@ -388,7 +388,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                 OperationResult opResult = IsPointInPolygon(currentPossition.Latitude, currentPossition.Longitude, GlobalParameter.Instance.ListMultiplePolygon[i].Data);
                 if (opResult.Error != GlobalError.Not_Inside_Polygon)
                 {
-                    if (opResult.Error != 0)
+                    if (opResult.Error != ErrorCode.NoError)
                     {
                         // Remove loading screen
                         await PopupNavigation.Instance.PopAsync(true);
@@ -461,7 +461,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                     //Check Position in multiple polygon area
                     for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
                     {
-                        if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
+                        if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == ErrorCode.NoError)
                         {
                             mapPlaces = address;
 

@@ -52,7 +52,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
 
             for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
             {
-                if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
+                if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == ErrorCode.NoError)
                 {
                     result = new ObservableCollection<string>()
                     {
@@ -104,7 +104,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
 
                         for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
                         {
-                            if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
+                            if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == ErrorCode.NoError)
                             {
                                 result.Add(place.display);
                                 break;
@@ -151,7 +151,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
 
                         for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
                         {
-                            if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
+                            if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == ErrorCode.NoError)
                             {
                                 result.Add(place.display);
                                 break;
@@ -228,7 +228,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                 }
                 for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
                 {
-                    if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
+                    if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == ErrorCode.NoError)
                     {
                         listRegionOid.Add(GlobalParameter.Instance.ListMultiplePolygon[i].Oid);
                     }
@@ -291,7 +291,7 @@ namespace TORTATEC.CustomerApp.View.MainHome.Map
                         var vietMapModel = await GlobalParameter.Instance.RestServices.VietMapGeocodePlace(place.address);
                         for (int i = 0; i < GlobalParameter.Instance.ListMultiplePolygon.Count; i++)
                         {
-                            if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == 0)
+                            if (IsPointInPolygon(vietMapModel.lat, vietMapModel.lng, GlobalParameter.Instance.ListMultiplePolygon[i].Data).Error == ErrorCode.NoError)
                             {
                                 result.Add(place.display);
                                 break;

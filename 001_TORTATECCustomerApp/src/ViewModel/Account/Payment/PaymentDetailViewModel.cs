@@ -100,7 +100,7 @@ namespace TORTATEC.CustomerApp.ViewModel.Account.Payment
             try
             {
                 var res = await GlobalParameter.Instance.RestServices.GetTripInfor(GlobalParameter.Instance.CurrentService.TripBilling.Data.SalesOrderOid);
-                if (res.Error == 0)
+                if (res.Error == ErrorCode.NoError)
                 {
                     var trip = JsonConvert.DeserializeObject<ResponseTripModel>(res.DataSample.ToString());
                     if (trip.Locations != null)

@@ -56,7 +56,7 @@ namespace TORTATEC.CustomerApp.ViewModel.Account.Personal
         /// <returns>The password without otp.</returns>
         public async Task<OperationResult> ChangePasswordWithoutOTP(ApiPassword apiPassword)
         {
-            var result = new OperationResult { Error = -1 };
+            var result = new OperationResult { Error = GlobalError.Unknown };
             if (!string.IsNullOrEmpty(apiPassword.OldPassword) &&
                 !string.IsNullOrEmpty(apiPassword.NewPassword) &&
                 !string.IsNullOrEmpty(apiPassword.ConfirmNewPassword))
@@ -72,7 +72,7 @@ namespace TORTATEC.CustomerApp.ViewModel.Account.Personal
                 switch (responseResult.Error)
                 {
                     case (int)ResultCodeContants.Success:
-                        result.Error = 0;
+                        result.Error = ErrorCode.NoError;
                         break;
 
                     case (int)ResultCodeContants.LoginInvalid:
@@ -81,7 +81,7 @@ namespace TORTATEC.CustomerApp.ViewModel.Account.Personal
                         break;
 
                     default:
-                        result.Error = -1;
+                        result.Error = GlobalError.Unknown;
                         result.Message = responseResult.Message;
                         break;
                 }

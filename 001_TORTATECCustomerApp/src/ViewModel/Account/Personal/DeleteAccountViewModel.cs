@@ -23,18 +23,18 @@ namespace TORTATEC.CustomerApp.ViewModel.Account.Personal
         {
             var operationResult = new OperationResult
             {
-                Error = -1
+                Error = GlobalError.Unknown
             };
             if (!string.IsNullOrEmpty(password))
             {
                 var res = await GlobalParameter.Instance.RestServices.DeleteMe(password);
-                if (res.Error == 0 )
+                if (res.Error == ErrorCode.NoError )
                 {
-                    operationResult.Error = 0;
+                    operationResult.Error = ErrorCode.NoError;
                 }
                 else
                 {
-                    operationResult.Error = -1;
+                    operationResult.Error = GlobalError.Unknown;
                     operationResult.Message = AppResource.UpdateFailed;
                 }
             }

@@ -219,12 +219,12 @@ namespace TORTATEC.CustomerApp.ViewModel.Account.Personal
         {
             var returnValue = new OperationResult
             {
-                Error = -1
+                Error = GlobalError.Unknown
             };
             if (!string.IsNullOrEmpty(apiProfile.FullName))
             {
                 var res = await GlobalParameter.Instance.RestServices.UpdateProfile(apiProfile);
-                if (res.Error == 0 )
+                if (res.Error == ErrorCode.NoError )
                 {
                     GlobalParameter.Instance.UserProfile.FullName = apiProfile.FullName;
                     GlobalParameter.Instance.UserProfile.Gender = apiProfile.Gender;
@@ -241,11 +241,11 @@ namespace TORTATEC.CustomerApp.ViewModel.Account.Personal
                         GlobalParameter.Instance.UserProfile.AvatarURL = "temp_avatar.png";
                     }
 
-                    returnValue.Error = 0;
+                    returnValue.Error = ErrorCode.NoError;
                 }
                 else
                 {
-                    returnValue.Error = -1;
+                    returnValue.Error = GlobalError.Unknown;
                     returnValue.Message = res.Message;
                 }
             }
@@ -263,18 +263,18 @@ namespace TORTATEC.CustomerApp.ViewModel.Account.Personal
         {
             var operationResult = new OperationResult
             {
-                Error = -1
+                Error = GlobalError.Unknown
             };
             var res = await GlobalParameter.Instance.RestServices.UploadAvatarProfile(path, name);
-            if (res.Error == 0)
+            if (res.Error == ErrorCode.NoError)
             {
-                operationResult.Error = 0;
+                operationResult.Error = ErrorCode.NoError;
                 operationResult.Message = AppResource.UpdateAvtSuccess;
                 operationResult.DataSample = res.DataSample;
             }
             else
             {
-                operationResult.Error = -1;
+                operationResult.Error = GlobalError.Unknown;
                 operationResult.Message = AppResource.UpdateAvtFailed;
             }
             return operationResult;

@@ -1,5 +1,6 @@
 using Microsoft.AppCenter.Crashes;
 using Rg.Plugins.Popup.Services;
+using TORTATEC.CustomerApp.Utilities;
 using TORTATEC.CustomerApp.View.Popup;
 using System;
 using Xamarin.Forms;
@@ -27,7 +28,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
 
                 await PopupNavigation.Instance.PushAsync(new LoadingPopup(), true);
                 var cancelResult = await viewModel.CancelTrip(viewModel.CancelReason);
-                if (cancelResult.Error == 0)
+                if (cancelResult.Error == ErrorCode.NoError)
                 {
                     Utilities.GlobalParameter.Instance.LocalServices.ResetUserService();
                     await PopupNavigation.Instance.PopAsync(true);

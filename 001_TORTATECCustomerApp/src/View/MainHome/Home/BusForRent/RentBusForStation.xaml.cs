@@ -114,7 +114,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 else
                 {
                     OperationResult locationResult = await GlobalParameter.Instance.LocalServices.GetCurrentLocation();
-                    if (locationResult.Error != 0)
+                    if (locationResult.Error != ErrorCode.NoError)
                     {
                         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
                         GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, locationResult.Message);
@@ -167,7 +167,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             try
             {
                 OperationResult result = await viewModel.GetPricePolicyByTime();
-                if (result.Error == 0)
+                if (result.Error == ErrorCode.NoError)
                 {
                     var tempListPolicy = new List<ResponseItemPricePolicyItemByTimeModel>();
                     tempListPolicy.AddRange((result.DataSample as ResponsePricePolicyByTimeModel).ItemPricePolicy);
@@ -184,7 +184,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             try
             {
                 OperationResult result = await viewModel.GetPricePolicyByStopStation();
-                if (result.Error == 0)
+                if (result.Error == ErrorCode.NoError)
                 {
                     var tempListPolicy = new List<ResponseItemPricePolicyItemByTimeModel>();
                     tempListPolicy.AddRange((result.DataSample as ResponsePricePolicyByTimeModel).ItemPricePolicy);
@@ -201,7 +201,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             try
             {
                 OperationResult result = await viewModel.GetPricePolicyByMultipleRegions();
-                if (result.Error == 0)
+                if (result.Error == ErrorCode.NoError)
                 {
                     var tempListPolicy = new List<ResponseItemPricePolicyItemByMultipleRegionModel>();
                     tempListPolicy.AddRange((result.DataSample as ResponsePricePolicyByMultipleRegionModel).ItemPricePolicy);
@@ -329,7 +329,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
                     GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, TORTATEC.CustomerApp.Resources.AppResource.PleaseLogInToContinue);
                 }
-                else if (result.Error == 0)
+                else if (result.Error == ErrorCode.NoError)
                 {
                     Guid.TryParse(result.DataSample.ToString(), out Guid serviceOid);
                     GlobalParameter.Instance.CurrentService.ServiceType = ServiceType.RentBusForStopPoint;
@@ -470,7 +470,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 else
                 {
                     OperationResult locationResult = await GlobalParameter.Instance.LocalServices.GetCurrentLocation();
-                    if (locationResult.Error != 0)
+                    if (locationResult.Error != ErrorCode.NoError)
                     {
                         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
                         GlobalParameter.Instance.LocalServices.DisplayMessageBox(TORTATEC.CustomerApp.Resources.AppResource.Notification, locationResult.Message);

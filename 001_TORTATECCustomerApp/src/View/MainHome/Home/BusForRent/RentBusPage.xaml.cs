@@ -51,7 +51,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             try
             {
                 var result = await viewModel.GetPricePolicyByTime();
-                if (result.Error == 0)
+                if (result.Error == ErrorCode.NoError)
                 {
                     isRentForHour = false;
                     rentForHourForm.IsVisible = false;
@@ -75,7 +75,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             try
             {
                 var result = await viewModel.GetPricePolicyByStopStation();
-                if (result.Error == 0)
+                if (result.Error == ErrorCode.NoError)
                 {
                     rentForStopStationForm.IsVisible = true;
 
@@ -98,7 +98,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             try
             {
                 var result = await viewModel.GetPricePolicyByMultipleRegions();
-                if (result.Error == 0)
+                if (result.Error == ErrorCode.NoError)
                 {
                     rentForStopStationForm.IsVisible = true;
 
@@ -153,7 +153,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 await PopupNavigation.Instance.PushAsync(new LoadingPopup());
 
                 var result = await GlobalParameter.Instance.RestServices.GetServerCurrentDateTime();
-                if (result.Error == 0)
+                if (result.Error == ErrorCode.NoError)
                 {
                     TimeSpan ts = DateTime.Now - (DateTime)result.DataSample;
                     if (ts.TotalMinutes > 10 || ts.TotalMinutes < -10)

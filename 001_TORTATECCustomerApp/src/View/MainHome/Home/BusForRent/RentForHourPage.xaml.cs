@@ -69,7 +69,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             try
             {
                 OperationResult postResult = await viewModel.GetPricePolicyByTime();
-                if (postResult.Error == 0)
+                if (postResult.Error == ErrorCode.NoError)
                 {
                     List<ResponseItemPricePolicyItemByTimeModel> lstTime = new List<ResponseItemPricePolicyItemByTimeModel>();
                     lstTime.AddRange((postResult.DataSample as ResponsePricePolicyByTimeModel).ItemPricePolicy);
@@ -86,7 +86,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             try
             {
                 OperationResult postResult = await viewModel.GetPricePolicyByStopStation();
-                if (postResult.Error == 0)
+                if (postResult.Error == ErrorCode.NoError)
                 {
                     List<ResponseItemPricePolicyItemByTimeModel> lstByStop = new List<ResponseItemPricePolicyItemByTimeModel>();
                     lstByStop.AddRange((postResult.DataSample as ResponsePricePolicyByTimeModel).ItemPricePolicy);
@@ -103,7 +103,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
             try
             {
                 OperationResult postResult = await viewModel.GetPricePolicyByMultipleRegions();
-                if (postResult.Error == 0)
+                if (postResult.Error == ErrorCode.NoError)
                 {
                     List<ResponseItemPricePolicyItemByMultipleRegionModel> listRegion = new List<ResponseItemPricePolicyItemByMultipleRegionModel>();
                     listRegion.AddRange((postResult.DataSample as ResponsePricePolicyByMultipleRegionModel).ItemPricePolicy);
@@ -230,7 +230,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                     await PopupNavigation.Instance.PopAsync();
                     GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, AppResource.PleaseLogInToContinue);
                 }
-                else if (result.Error == 0)
+                else if (result.Error == ErrorCode.NoError)
                 {
                     Guid.TryParse(result.DataSample.ToString(), out Guid id);
                     GlobalParameter.Instance.CurrentService.ServiceType = ServiceType.RentBusForTime;
@@ -302,7 +302,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 else
                 {
                     OperationResult result = await GlobalParameter.Instance.LocalServices.GetCurrentLocation();
-                    if (result.Error != 0)
+                    if (result.Error != ErrorCode.NoError)
                     {
                         await PopupNavigation.Instance.PopAsync();
                         GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, result.Message);
@@ -345,7 +345,7 @@ namespace TORTATEC.CustomerApp.View.BusForRent
                 else
                 {
                     OperationResult result = await GlobalParameter.Instance.LocalServices.GetCurrentLocation();
-                    if (result.Error != 0)
+                    if (result.Error != ErrorCode.NoError)
                     {
                         await PopupNavigation.Instance.PopAsync();
                         GlobalParameter.Instance.LocalServices.DisplayMessageBox(AppResource.Notification, result.Message);

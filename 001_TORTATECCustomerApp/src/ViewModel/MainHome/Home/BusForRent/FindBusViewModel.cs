@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 
 using TORTATEC.CustomerApp.Model;
+using TORTATEC.CustomerApp.Model.Enum;
 using TORTATEC.CustomerApp.Resources;
 using TORTATEC.CustomerApp.Utilities;
 
@@ -33,13 +34,13 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent
             Guid.TryParse(GlobalParameter.Instance.CurrentService.ServiceOid, out Guid serviceOid);
             var cancelResult = await GlobalParameter.Instance.RestServices.CancelTrip(serviceOid, reason);
 
-            if (cancelResult.Error == 0)
+            if (cancelResult.Error == ErrorCode.NoError)
             {
-                finalResult.Error = 0;
+                finalResult.Error = ErrorCode.NoError;
             }
             else
             {
-                finalResult.Error = -1;
+                finalResult.Error = GlobalError.Unknown;
                 finalResult.Message = cancelResult.Message;
             }
             return finalResult;

@@ -9,6 +9,7 @@ using Xamarin.Forms;
 
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
+using TORTATEC.CustomerApp.Model.Enum;
 using TORTATEC.CustomerApp.Utilities;
 
 namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent
@@ -170,7 +171,7 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent
         public async Task<OperationResult> GetPricePolicyByTime()
         {
             var finalResult = new OperationResult();
-            finalResult.Error = -1;
+            finalResult.Error = GlobalError.Unknown;
             try
             {
                 finalResult = await GlobalParameter.Instance.RestServices.GetPricePolicyByTime();
@@ -183,7 +184,7 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent
         public async Task<OperationResult> GetPricePolicyByStopStation()
         {
             var finalResult = new OperationResult();
-            finalResult.Error = -1;
+            finalResult.Error = GlobalError.Unknown;
             try
             {
                 finalResult = await GlobalParameter.Instance.RestServices.GetPricePolicyByStopStation();
@@ -196,7 +197,7 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent
         public async Task<OperationResult> GetPricePolicyByMultipleRegions()
         {
             var finalResult = new OperationResult();
-            finalResult.Error = -1;
+            finalResult.Error = GlobalError.Unknown;
             try
             {
                 finalResult = await GlobalParameter.Instance.RestServices.GetPricePolicyByMultipleRegions();

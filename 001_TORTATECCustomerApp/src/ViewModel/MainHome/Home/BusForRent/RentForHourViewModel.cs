@@ -1,5 +1,6 @@
 using TORTATEC.CustomerApp.Model;
 using TORTATEC.CustomerApp.Model.API;
+using TORTATEC.CustomerApp.Model.Enum;
 using TORTATEC.CustomerApp.Utilities;
 using System;
 using System.Collections.Generic;
@@ -206,7 +207,7 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent
 
         public async Task<OperationResult> GetPricePolicyByTime()
         {
-            OperationResult response = new OperationResult { Error = -1 };
+            OperationResult response = new OperationResult { Error = GlobalError.Unknown };
             try
             {
                 response = await GlobalParameter.Instance.RestServices.GetPricePolicyByTime();
@@ -220,7 +221,7 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent
 
         public async Task<OperationResult> GetPricePolicyByStopStation()
         {
-            OperationResult response = new OperationResult { Error = -1 };
+            OperationResult response = new OperationResult { Error = GlobalError.Unknown };
             try
             {
                 response = await GlobalParameter.Instance.RestServices.GetPricePolicyByStopStation();
@@ -234,7 +235,7 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusForRent
 
         public async Task<OperationResult> GetPricePolicyByMultipleRegions()
         {
-            OperationResult response = new OperationResult { Error = -1 };
+            OperationResult response = new OperationResult { Error = GlobalError.Unknown };
             try
             {
                 response = await GlobalParameter.Instance.RestServices.GetPricePolicyByMultipleRegions();

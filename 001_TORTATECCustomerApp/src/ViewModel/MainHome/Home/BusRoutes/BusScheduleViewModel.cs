@@ -35,7 +35,7 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusRoutes
             {
                 var routeDate = RouteDate;
                 var result = await GlobalParameter.Instance.RestServices.GetRoutesByDate(routeDate);
-                if (result.Error == 0 && routeDate == RouteDate)
+                if (result.Error == ErrorCode.NoError && routeDate == RouteDate)
                 {
                     if (result.DataSample is RouteTripApiModel routes)
                     {
@@ -83,7 +83,7 @@ namespace TORTATEC.CustomerApp.ViewModel.MainHome.Home.BusRoutes
         public async Task<RouteInforModel> GetRouteInforByOid(Guid routeOid)
         {
             var result = await GlobalParameter.Instance.RestServices.GetRouteByOid(routeOid);
-            if (result.Error == 0)
+            if (result.Error == ErrorCode.NoError)
             {
                 var routeInfor = result.DataSample as RouteInforApiModel;
                 var route = new RouteInforModel()
